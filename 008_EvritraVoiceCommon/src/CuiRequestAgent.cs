@@ -1,4 +1,3 @@
-using Evritra.Account.SSO;
 using Evritra.Voice.Common.Http;
 using Newtonsoft.Json.Linq;
 using System;

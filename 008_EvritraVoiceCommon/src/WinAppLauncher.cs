@@ -13,6 +13,22 @@ namespace Evritra.Voice.Common
     /// </summary>
     public class WinAppLauncher
     {
+        [DllImport("ole32.dll", CharSet = CharSet.Unicode)]
+        private static extern int CLSIDFromProgID(string progId, out Guid clsid);
+
+        [DllImport("oleaut32.dll", EntryPoint = "GetActiveObject")]
+        private static extern int GetActiveObject(ref Guid clsid, IntPtr reserved, [MarshalAs(UnmanagedType.IUnknown)] out object instance);
+
+        /// <summary>
+        /// The running COM object registered under progId (Marshal.GetActiveObject is gone from .NET).
+        /// </summary>
+        private static object GetActiveObject(string progId)
+        {
+            Marshal.ThrowExceptionForHR(CLSIDFromProgID(progId, out Guid clsid));
+            Marshal.ThrowExceptionForHR(GetActiveObject(ref clsid, IntPtr.Zero, out object instance));
+            return instance;
+        }
+
         /// <summary>
         /// All parameters may be null; a null field is simply left unset in Outlook and left out of
         /// the mailto link.
@@ -46,7 +62,7 @@ namespace Evritra.Voice.Common
                         {
                             try
                             {
-                                outlookApp = (Microsoft.Office.Interop.Outlook.Application)Marshal.GetActiveObject("Outlook.Application");
+                                outlookApp = (Microsoft.Office.Interop.Outlook.Application)GetActiveObject("Outlook.Application");
                                 break;
                             }
                             catch (Exception ex)

@@ -11,7 +11,7 @@ using System.Runtime.InteropServices;
 using System.Security.Permissions;
 using System.Text;
 
-namespace SeldeVia.Common
+namespace Evritra.Voice.Common
 {
     /// <summary>
     /// Process-wide logger. Every write method is a no-op until LoadConfig or LoadConfig2 succeeds,

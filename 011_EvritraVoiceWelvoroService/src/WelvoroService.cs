@@ -44,6 +44,7 @@ namespace Evritra.Voice.WelvoroService
         }
 
         private IntPtr _serviceCtrlHandler = IntPtr.Zero;
+        private IntPtr _deviceNotifyHandle = IntPtr.Zero;
         private Win32.ServiceCtrlEventCallback _serviceCtrlCallback;
 
         #region ServiceBase Method
@@ -84,7 +85,7 @@ namespace Evritra.Voice.WelvoroService
                 Marshal.StructureToPtr(
                     devBroadcastDeviceInterface, devBroadcastDeviceInterfaceBuffer, true);
 
-                Win32.RegisterDeviceNotification(
+                _deviceNotifyHandle = Win32.RegisterDeviceNotification(
                     _serviceCtrlHandler, devBroadcastDeviceInterfaceBuffer,
                     (int)Win32.DeviceNotification.DEVICE_NOTIFY_SERVICE_HANDLE);
 
@@ -94,9 +95,9 @@ namespace Evritra.Voice.WelvoroService
 
         protected override void OnStop()
         {
-            if (_serviceCtrlHandler != IntPtr.Zero)
+            if (_deviceNotifyHandle != IntPtr.Zero)
             {
-                Win32.UnregisterDeviceNotification(_serviceCtrlHandler);
+                Win32.UnregisterDeviceNotification(_deviceNotifyHandle);
             }
         }
         #endregion

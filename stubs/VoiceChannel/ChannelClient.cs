@@ -1,0 +1,31 @@
+// Stand-in for the client end of the channel to the voice service. The service (the server of
+// this channel) is not in the repository, so nothing is carried anywhere: the channel counts as
+// started and takes every message. The callback is typed Delegate because this project sits
+// below Evritra.Voice.Common, which declares MessageCallback.
+using System;
+
+namespace Evritra.Voice.Message
+{
+    public enum ChannelState
+    {
+        Stopped,
+        Started,
+    }
+
+    public class ChannelClient
+    {
+        private static readonly ChannelClient _sInstance = new ChannelClient();
+
+        public static ChannelClient Instance
+        {
+            get { return _sInstance; }
+        }
+
+        public ChannelState State { get; private set; } = ChannelState.Started;
+
+        public bool SendMessage(string message, Delegate callback, bool isSync)
+        {
+            return State == ChannelState.Started;
+        }
+    }
+}

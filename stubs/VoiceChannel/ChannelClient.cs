@@ -1,8 +1,7 @@
 // Stand-in for the client end of the channel to the voice service. The service (the server of
 // this channel) is not in the repository, so nothing is carried anywhere: the channel counts as
-// started and takes every message. The callback is typed Delegate because this project sits
-// below Evritra.Voice.Common, which declares MessageCallback.
-using System;
+// started and takes every message.
+using Evritra.Voice.Common;
 
 namespace Evritra.Voice.Message
 {
@@ -23,7 +22,7 @@ namespace Evritra.Voice.Message
 
         public ChannelState State { get; private set; } = ChannelState.Started;
 
-        public bool SendMessage(string message, Delegate callback, bool isSync)
+        public bool SendMessage(string message, MessageCallback callback, bool isSync)
         {
             return State == ChannelState.Started;
         }

@@ -19,7 +19,13 @@ namespace Evritra.Voice.VoiceViewModel
         // 坐标
         Coord,
          // Owner 中间
-        CenterOwner
+        CenterOwner,
+        // 屏幕的左上角
+        LeftTop,
+        // 屏幕中间
+        Center,
+        // 不指定
+        None
     }
 
     /// <summary>

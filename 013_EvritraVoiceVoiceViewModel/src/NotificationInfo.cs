@@ -1,6 +1,4 @@
 using Evritra.Voice.Common.LUDP;
-using Evritra.Voice.Localization.Presenter;
-using QueryString.NETCore;
 using System;
 
 namespace Evritra.Voice.VoiceViewModel

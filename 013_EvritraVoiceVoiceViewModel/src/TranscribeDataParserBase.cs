@@ -1,22 +1,12 @@
 using Evritra.Voice.Common;
-using Evritra.Voice.Common.Model;
-using Evritra.Voice.DataModels.polishWords;
 using Evritra.Voice.Localization;
-using Evritra.Voice.Localization.File.VoiceProductivityService;
 using Evritra.Voice.VoiceEngine;
 using Evritra.Voice.VoiceViewModel.Model.Common;
 using Evritra.Voice.VoiceViewModel.Model.Translator;
-using Evritra.Voice.VoiceViewModel.Model.TranslatorHub;
 using Evritra.Voice.VoiceViewModel.ViewModel.common;
 using Evritra.Voice.VoiceViewModel.ViewModel.TranscribeMain;
 using Evritra.Voice.VoiceViewModel.ViewModel.Translator;
-using Evritra.Voice.VoiceViewModel.ViewModel.TranslatorHub;
-using Evritra.Voice.VoiceViewModel.ViewModels;
-using Evritra.Voice.VoiceViewModel.Views;
-using Evritra.Voice.VoiceViewModel.Views.TranslatorHub;
 using Evritra.Voice.WindowManagement;
-using NAudio.CoreAudioApi;
-using NAudio.Wave;
 using Newtonsoft.Json;
 using System;
 using System.Collections.ObjectModel;
@@ -27,6 +17,7 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
 using System.Windows.Threading;
+using PresenterDisplay = Evritra.Voice.Localization.PresenterDisplay;
 
 namespace Evritra.Voice.VoiceViewModel
 {

@@ -39,6 +39,21 @@ namespace Evritra.Voice.VoiceViewModel
         /// <summary>
         /// 双语显示
         /// </summary>
-        Both
+        Both,
+
+        /// <summary>
+        /// Full transcript (translator window option)
+        /// </summary>
+        Total,
+
+        /// <summary>
+        /// Interpreter view (translator window option)
+        /// </summary>
+        Interpreter,
+
+        /// <summary>
+        /// Subtitle view (translator window option)
+        /// </summary>
+        Subtitle
     }
 }

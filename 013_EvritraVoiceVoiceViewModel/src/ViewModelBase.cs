@@ -1,15 +1,11 @@
 using Evritra.Voice.Localization;
 using Evritra.Voice.WindowManagement;
-using Evritra.Voice.WindowManagement.Model;
 using System;
 using System.Windows;
 using System.Windows.Threading;
 using System.Runtime.Serialization;
 using System.Linq.Expressions;
-using Evritra.Voice.VoiceViewModel.Model.FakeData;
-using Evritra.Voice.VoiceViewModel.ViewModels;
 using System.Runtime.CompilerServices;
-using Evritra.Voice.VoiceViewModel.Views;
 using System.ComponentModel;
 
 namespace Evritra.Voice.VoiceViewModel

@@ -1,3 +1,4 @@
+using Evritra.Voice.ActionEngine;
 using Evritra.Voice.Addin;
 using Evritra.Voice.Common;
 using Evritra.Voice.Common.LUDP;
@@ -8,13 +9,15 @@ using Evritra.Voice.SystemController;
 using Evritra.Voice.VoiceEngine;
 using Evritra.Voice.VoiceEngine.Device;
 using Evritra.Voice.VoiceSpeechService;
-using Evritra.Voice.WindowManager;
 using Evritra.Voice.VoiceViewModel.Common;
 using Evritra.Voice.VoiceViewModel.Model;
 using Evritra.Voice.VoiceViewModel.TranscribeMain;
 using Evritra.Voice.VoiceViewModel.ViewModel;
 using Evritra.Voice.VoiceViewModel.ViewModel.Setting;
+using Evritra.Voice.VoiceViewModel.ViewModel.EasyTranslator;
+using Evritra.Voice.VoiceViewModel.ViewModel.NoteEditor;
 using Evritra.Voice.VoiceViewModel.ViewModel.TranscribeMain;
+using Evritra.Voice.VoiceViewModel.ViewModel.Translator;
 using Evritra.Voice.VoiceViewModel.ViewModel.VoiceInput;
 using System;
 using System.Collections.Generic;
@@ -25,6 +28,8 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
+using DesktopSettings = Evritra.Voice.ActionEngine.DesktopSettings;
+using NativeHelper = Evritra.Voice.Common.NativeHelper;
 
 namespace Evritra.Voice.VoiceViewModel
 {
@@ -74,6 +79,9 @@ namespace Evritra.Voice.VoiceViewModel
         public HistoryItemViewModel HistoryItemViewModelInstance;
         public HistoryEditViewModel HistoryEditViewModelInstance;
         public TranscribeMainViewModel TranscribeMainViewModelInstance;
+        public TranslateViewModel TranslateViewModelInstance;
+        public EasyTranslatorViewModel EasyTranslatorViewModelInstance;
+        public NoteEditorViewModelPartial NoteEditorViewModelInstance;
 
         private string OOBE_IntervalCheck = string.Empty;
 
@@ -429,7 +437,7 @@ namespace Evritra.Voice.VoiceViewModel
             SystemPropertyChangedNotifierManager.Instance.UnInitial();
 
             // The add-in is shut down after the engine and the system notifier.
-            AddinManager.Instance.InitialedEvent += OnAddinInitialed;
+            AddinManager.Instance.InitialedEvent -= OnAddinInitialed;
             AddinManager.Instance.UnInitial();
 
             IsInitialized = false;
@@ -782,7 +790,7 @@ namespace Evritra.Voice.VoiceViewModel
 
         public void SwitchMicrophoneStatus()
         {
-            DesktopSettings.AudioDevices.MicrophoneToggle(true);
+            DesktopSettings.AudioDevices.MicrophoneToggle(!IsMicrophoneOn);
         }
 
         /// <summary>
@@ -911,6 +919,7 @@ namespace Evritra.Voice.VoiceViewModel
             Logger.Instance.Info(ClassName, "CreateViewModelInstances", $"Begin");
             SettingViewModelInstance = new SettingViewModel();
             VoiceInputViewModelInstance = new VoiceInputViewModel();
+            OOBEViewModelInstance = new OOBEViewModel();
 
 
             HistoryItemViewModelInstance = new HistoryItemViewModel();
@@ -918,6 +927,9 @@ namespace Evritra.Voice.VoiceViewModel
 
 
             TranscribeMainViewModelInstance = new TranscribeMainViewModel();
+            TranslateViewModelInstance = new TranslateViewModel();
+            EasyTranslatorViewModelInstance = new EasyTranslatorViewModel();
+            NoteEditorViewModelInstance = new NoteEditorViewModelPartial();
             Logger.Instance.Info(ClassName, "CreateViewModelInstances", $"End");
         }
 
@@ -1223,6 +1235,7 @@ namespace Evritra.Voice.VoiceViewModel
 
             // Set language and endpoint
             HttpRequestAgent.SetLanguage(ProductEndpoint, ProductLanguage);
+            CuiRequestAgent.SetLanguage(ProductEndpoint, ProductLanguage, ServerType);
 
             #region initial features
             // The feature flags and engine start run on a worker thread, so they may still be
@@ -1276,6 +1289,7 @@ namespace Evritra.Voice.VoiceViewModel
                             // VSIStatusChangedEvent fires.
                             SpeechServiceManager.Instance.UpdateVoiceToTextConfig(property.VoiceToTextConfig);
                             SpeechServiceManager.Instance.UpdateTranscribeFiled(property.TranscribeField);
+                            CuiRequestAgent.CuiToken = property.AuthToken;
                             UpdateVSIStatusCheckAuthTokenOnly("Instance_EngineEvent", property.AuthToken, property.EvritraID);
                         }
                         break;
@@ -1448,7 +1462,7 @@ namespace Evritra.Voice.VoiceViewModel
                             viewType = ViewType.VoiceInputMothed;
                             break;
                     }
-                    ChangeViewEvent.Invoke(new ChangeViewEventArgs
+                    ChangeViewEvent?.Invoke(new ChangeViewEventArgs
                     {
                         ToView = viewType
                     });

@@ -1,17 +1,194 @@
 using Evritra.Voice.Common;
-using Evritra.Voice.VoiceViewModel.Model.Transcribe;
+using Evritra.Voice.VoiceSpeechService;
+using Evritra.Voice.VoiceViewModel.Model.Translator;
 using Evritra.Voice.VoiceViewModel.ViewModel;
+using Evritra.Voice.VoiceViewModel.ViewModel.Transcribe;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
 namespace Evritra.Voice.VoiceViewModel.TranscribeMain
 {
     /// <summary>
-    /// All behaviour comes from TranscribeDataParserBase.
+    /// The transcription main window: a subtitle session of the speech service whose results
+    /// become the item list of TranscribeDataParserBase, each closed sentence written to the
+    /// session's transcript file. The translator view models derive from it and run their own
+    /// kind of session.
     /// </summary>
     public class TranscribeMainViewModel : TranscribeDataParserBase
-    { 
+    {
+        private const string ClassName = "TranscribeMainViewModel";
+        private readonly TranscribeLanguageConfig _configInstance = new TranscribeLanguageConfig(ViewType.TranscribeMain);
+        private TrancribeWindowState _currentWindowState = TrancribeWindowState.Voice;
+
+        /// <summary>
+        /// Transcript file of the running session, without extension ("" when none is kept).
+        /// </summary>
+        protected string _saveFileName = string.Empty;
+
         public TranscribeMainViewModel()
         { 
             
         }  
+
+        public TranscribeLanguageConfig ConfigInstance
+        {
+            get { return _configInstance; }
+        }
+
+        public TrancribeWindowState CurrentWindowState
+        {
+            get { return _currentWindowState; }
+            set { _currentWindowState = value; OnPropertyChanged("CurrentWindowState"); }
+        }
+
+        #region session
+
+        protected override async void StartPrivate()
+        {
+            Logger.Instance.Info(ClassName, "StartPrivate", "Begin");
+            EngineStateForUser = SpeechEngineStateEnum.Begining;
+            _saveFileName = GetSaveFileName();
+            bool result = false;
+            try
+            {
+                result = await StartService();
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.Error(ClassName, "StartPrivate", "Failed for {0}", ex.Message);
+            }
+            EngineStateForUser = result ? SpeechEngineStateEnum.Started : SpeechEngineStateEnum.Ready;
+            Logger.Instance.Info(ClassName, "StartPrivate", "End, result={0}", result);
+        }
+
+        public override async void StopPrivate()
+        {
+            Logger.Instance.Info(ClassName, "StopPrivate", "Begin");
+            EngineStateForUser = SpeechEngineStateEnum.Stopping;
+            try
+            {
+                await StopService();
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.Error(ClassName, "StopPrivate", "Failed for {0}", ex.Message);
+            }
+            ViewModelFilesHelper.Instance.WriteTranslateItemsToTXTFile(_saveFileName, TranscribeDataItems.Where(i => !i.IsTimeLine).ToList());
+            EngineStateForUser = SpeechEngineStateEnum.Ready;
+            Logger.Instance.Info(ClassName, "StopPrivate", "End");
+        }
+
+        protected virtual string GetSaveFileName()
+        {
+            return ViewModelFilesHelper.Instance.GetSubtitleSaveFileName("subtitle");
+        }
+
+        protected virtual Task<bool> StartService()
+        {
+            SpeechServiceManager.Instance.SpeechSubtitleEvent -= OnSubtitleEvent;
+            SpeechServiceManager.Instance.SpeechSubtitleEvent += OnSubtitleEvent;
+            return SpeechServiceManager.Instance.StartSubtitle(VoiceSourceType.Speaker, GetLanguageInfo(), _saveFileName, null, null);
+        }
+
+        protected virtual Task StopService()
+        {
+            return SpeechServiceManager.Instance.StopSubtitle();
+        }
+
+        protected virtual LanguageInfo GetLanguageInfo()
+        {
+            return new LanguageInfo { FromLanguage = _configInstance.CurrentSourceLanguage?.ID, ToLanguage = _configInstance.CurrentTargetLanguage?.ID };
+        }
+
+        private void OnSubtitleEvent(object sender, ServiceSubtitleEventArgs e)
+        {
+            HandleServiceEvent(e, e.Type, e.ErrorCode, e.ErrorMsg);
+        }
+
+        /// <summary>
+        /// Routes a speech-service event by the ending of its type name, which is the same for
+        /// the translation, subtitle and voice-input kinds: results become items, failures and
+        /// warnings become notices. Runs on the UI thread, in arrival order.
+        /// </summary>
+        protected void HandleServiceEvent(EventArgs e, SpeechServiceEventType type, string errorCode, string errorMsg)
+        {
+            string name = type.ToString();
+            if (name.EndsWith("Failed"))
+            {
+                ProcessErrorInfor(errorCode, errorMsg);
+                return;
+            }
+            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (name.EndsWith("ResultReceived"))
+                {
+                    ProcessTranscribeData(e);
+                }
+                else if (name.EndsWith("Warning"))
+                {
+                    ProcessAlarmInformation(errorCode);
+                }
+                else if (name.EndsWith("Stopped"))
+                {
+                    EngineStateForUser = SpeechEngineStateEnum.Ready;
+                }
+            }));
+        }
+
+        #endregion
+
+        #region transcript
+
+        /// <summary>
+        /// A new sentence id adds an item; a known one updates it in place until the engine marks
+        /// it ended, which closes it: the item is cached, written to the transcript file and later
+        /// results for that id are dropped.
+        /// </summary>
+        protected override void UpdateUIText(TranslateItem translateItem)
+        {
+            var item = TranscribeDataItems.FirstOrDefault(i => i.SentenceId == translateItem.SentenceId);
+            if (item == null)
+            {
+                translateItem.Id = translateItem.SentenceId;
+                translateItem.SourceLanguage = GetLanguageInfo().FromLanguage;
+                translateItem.TargetLanguage = GetLanguageInfo().ToLanguage;
+                AddItemToList(translateItem);
+                if (!TranscribeDataItems.Contains(translateItem))
+                {
+                    return;
+                }
+                item = translateItem;
+                item.CurrentOffset = item.CurrentItemStartOffset;
+            }
+            else if (item.IsCompleted)
+            {
+                return;
+            }
+            else
+            {
+                item.SequenceID = translateItem.SequenceID;
+                item.SourceText = translateItem.SourceText;
+                item.TargetText = translateItem.TargetText;
+                item.CurrentItemEndOffset = translateItem.CurrentItemEndOffset;
+                item.CurrentTime = translateItem.CurrentTime;
+                item.IsCompleted = translateItem.IsCompleted;
+            }
+
+            CurrentTranscribeItem = item;
+            if (item.IsCompleted)
+            {
+                _cacheManager.Add(item);
+                WriteItemToFile(item);
+            }
+        }
+
+        protected override void WriteItemToFile(TranslateItem item)
+        {
+            ViewModelFilesHelper.Instance.WriteTranslateItemToFile(_saveFileName, item);
+        }
+
+        #endregion
     }
 
 }

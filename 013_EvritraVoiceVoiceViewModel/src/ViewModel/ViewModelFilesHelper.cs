@@ -5,7 +5,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using Evritra.Voice.Common;
 using Evritra.Voice.VoiceViewModel.Model.Translator;
-using Evritra.Voice.VoiceViewModel.Model.Transcribe;
 
 namespace Evritra.Voice.VoiceViewModel.ViewModel
 {
@@ -253,9 +252,10 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel
                     }
                     // This splits on "****" without the spaces, so the parts keep their spaces.
                     // TimeSpan.Parse accepts surrounding white space, and the languages are
-                    // trimmed.
+                    // trimmed. An item written without an offset has a blank part and reads back
+                    // without one.
                     var sentence = allItems[i].Split(new string[] { "****" }, StringSplitOptions.RemoveEmptyEntries);
-                    item.CurrentOffset = TimeSpan.Parse(sentence[1].ToString());
+                    item.CurrentOffset = string.IsNullOrWhiteSpace(sentence[1]) ? (TimeSpan?)null : TimeSpan.Parse(sentence[1].ToString());
                     item.SourceLanguage = sentence.Count() > 2 ? sentence[2].Trim() : "";
                     item.TargetLanguage = sentence.Count() > 3 ? sentence[3].Trim() : "";
                     if (item != null)

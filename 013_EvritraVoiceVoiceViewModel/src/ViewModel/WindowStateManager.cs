@@ -1,5 +1,4 @@
 using Evritra.Voice.Common;
-using Evritra.Voice.DataModels.Configuration;
 using System;
 using System.Collections.Specialized;
 using System.IO;

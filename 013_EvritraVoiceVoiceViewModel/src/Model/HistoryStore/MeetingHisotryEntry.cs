@@ -7,7 +7,6 @@ using System.Runtime.Serialization;
 using Evritra.Voice.VoiceViewModel.Model.Translator;
 using Evritra.Voice.DataModels;
 using System.Collections.ObjectModel;
-using Evritra.Voice.VoiceViewModel.Util.Report;
 
 namespace Evritra.Voice.VoiceViewModel.Model.HistoryStore
 {

@@ -486,8 +486,9 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.Translator
             switch (WindowStateManager.Instance.InputSourceType)
             {
                 // Saved names are matched case-sensitively; Mic and any unknown value fall back to
-                // BOTH.
+                // BOTH. The setter saves the enum's name, which may be either spelling.
                 case "Speaker":
+                case "SPEAKER":
                     TranslatorVoiceInputType = VoiceSourceType.SPEAKER;
                     break;
                 case "Mic":

@@ -88,7 +88,7 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.VoiceInput
                     try
                     {
                         //系统用到的语言列表 与中英对话页面的支持语言无关
-                        if (SpeechServiceManager.Instance.VoiceinputConfigInfo == null || SpeechServiceManager.Instance.LanguageCapabilityInfo.FromLanguages == null || SpeechServiceManager.Instance.LanguageCapabilityInfo.ToLanguages == null)
+                        if (SpeechServiceManager.Instance.VoiceinputConfigInfo == null || SpeechServiceManager.Instance.VoiceinputConfigInfo.FromLanguages == null || SpeechServiceManager.Instance.VoiceinputConfigInfo.ToLanguages == null)
                         {
                             return;
                         }

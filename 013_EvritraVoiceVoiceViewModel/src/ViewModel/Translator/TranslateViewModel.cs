@@ -1,0 +1,171 @@
+using Evritra.Voice.Common;
+using Evritra.Voice.Localization.PresenterDisplay;
+using Evritra.Voice.VoiceSpeechService;
+using Evritra.Voice.VoiceViewModel.Model;
+using Evritra.Voice.VoiceViewModel.Model.Translator;
+using Evritra.Voice.VoiceViewModel.TranscribeMain;
+using System;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Input;
+
+namespace Evritra.Voice.VoiceViewModel.ViewModel.Translator
+{
+    /// <summary>
+    /// The real-time translator window: a translation session of the speech service with the
+    /// language pair, input source and font size of TranslateConfigLocal.
+    /// </summary>
+    public class TranslateViewModel : TranscribeMainViewModel
+    {
+        private const string ClassName = "TranslateViewModel";
+        private readonly TranslateConfigLocal _configInstance;
+
+        public TranslateViewModel()
+        {
+            _configInstance = CreateConfig();
+            VoiceInputChangeCommand = new DelegateCommand(OnVoiceInputChange, (object p) => true);
+        }
+
+        public new TranslateConfigLocal ConfigInstance
+        {
+            get { return _configInstance; }
+        }
+
+        /// <summary>
+        /// Starts the session when none runs, else ends it (the microphone button).
+        /// </summary>
+        public ICommand VoiceInputChangeCommand { get; private set; }
+
+        /// <summary>
+        /// The items shown in the window and the sentence being spoken.
+        /// </summary>
+        public System.Collections.ObjectModel.ObservableCollection<TranslateItem> TalkGroupList
+        {
+            get { return TranscribeDataItems; }
+        }
+
+        public TranslateItem CurrentRealtimeEntryForDisplay
+        {
+            get { return CurrentTranscribeItem; }
+        }
+
+        public event Action<TranslateDisplayMode> ScrollToEndEvent;
+
+        protected virtual TranslateConfigLocal CreateConfig()
+        {
+            return new TranslateConfigLocal();
+        }
+
+        /// <summary>
+        /// Fills the language lists, now and whenever the service reports new ones.
+        /// </summary>
+        public void LoadData()
+        {
+            Logger.Instance.Info(ClassName, "LoadData", "Begin");
+            SpeechServiceManager.Instance.LanguageCapabilityChanged -= OnLanguageCapabilityChanged;
+            SpeechServiceManager.Instance.LanguageCapabilityChanged += OnLanguageCapabilityChanged;
+            _configInstance.Initial();
+            Logger.Instance.Info(ClassName, "LoadData", "End");
+        }
+
+        private void OnLanguageCapabilityChanged(object sender, LanguagesConfigData e)
+        {
+            _configInstance.SetSupportedLanguageList();
+        }
+
+        /// <summary>
+        /// Asks whether to end the running session; true when none runs or the user agrees, and
+        /// the session is then stopped.
+        /// </summary>
+        public bool EndCurrentTranslateSessionPrompt(Window owner, bool isClosing)
+        {
+            Logger.Instance.Info(ClassName, "EndCurrentTranslateSessionPrompt", "Begin, isClosing={0}", isClosing);
+            if (EngineStateForUser != SpeechEngineStateEnum.Started && EngineStateForUser != SpeechEngineStateEnum.Begining)
+            {
+                return true;
+            }
+            bool? result = ViewModelManager.Instance.ShowMessageDialogEvent?.Invoke(new ChangeViewEventArgs
+            {
+                ToView = ViewType.TranslateNormalWindow,
+                Sender = owner,
+                Placement = EM_Placement.CenterOwner,
+                Title = StringResources.Dialog_Confirm_Title,
+                MainMessage = StringResources.Translator_CloseConfrim_Sub,
+                YesBtn_Text = StringResources.Dialog_Yes,
+                NoBtn_Text = StringResources.Dialog_No
+            });
+            if (result != true)
+            {
+                return false;
+            }
+            if (isClosing)
+            {
+                StopPrivate();
+            }
+            Logger.Instance.Info(ClassName, "EndCurrentTranslateSessionPrompt", "End");
+            return true;
+        }
+
+        /// <summary>
+        /// Turning the microphone off ends the session, so the user is asked first.
+        /// </summary>
+        public bool RequestCloseMicrophoneInput(Window owner)
+        {
+            return EndCurrentTranslateSessionPrompt(owner, false);
+        }
+
+        /// <summary>
+        /// Opens the sound settings, where the output device is chosen.
+        /// </summary>
+        public override void ChangedUsedOutputDevice()
+        {
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("ms-settings:sound") { UseShellExecute = true });
+        }
+
+        protected void OnVoiceInputChange(object obj)
+        {
+            if (EngineStateForUser == SpeechEngineStateEnum.Started || EngineStateForUser == SpeechEngineStateEnum.Begining)
+            {
+                StopPrivate();
+            }
+            else
+            {
+                StartPrivate();
+            }
+        }
+
+        protected override string GetSaveFileName()
+        {
+            return ViewModelFilesHelper.Instance.GetTranscribeSaveFileName("translator");
+        }
+
+        protected override Task<bool> StartService()
+        {
+            SpeechServiceManager.Instance.SpeechTranslationEvent -= OnTranslationEvent;
+            SpeechServiceManager.Instance.SpeechTranslationEvent += OnTranslationEvent;
+            return SpeechServiceManager.Instance.StartTranslation(_configInstance.TranslatorVoiceInputType, GetLanguageInfo(), _saveFileName, null, null);
+        }
+
+        protected override Task StopService()
+        {
+            return SpeechServiceManager.Instance.StopTranslation();
+        }
+
+        protected override LanguageInfo GetLanguageInfo()
+        {
+            return new LanguageInfo { FromLanguage = _configInstance.CurrentSourceLanguage?.ID, ToLanguage = _configInstance.CurrentTargetLanguage?.ID };
+        }
+
+        protected void OnTranslationEvent(object sender, ServiceTranslationEventArgs e)
+        {
+            HandleServiceEvent(e, e.Type, e.ErrorCode, e.ErrorMsg);
+        }
+
+        protected override void UpdateUIText(TranslateItem translateItem)
+        {
+            base.UpdateUIText(translateItem);
+            OnPropertyChanged("CurrentRealtimeEntryForDisplay");
+            ScrollToEndEvent?.Invoke(TranslateDisplayMode.Both);
+        }
+    }
+}

@@ -169,8 +169,17 @@ namespace Evritra.Voice.VoiceViewModel
             }
         }
 
+        /// <summary>
+        /// Finishes an auto-restart that waited for authorization: the first change to available
+        /// starts the session again.
+        /// </summary>
         private void VSIStatusChanged(bool type)
         {
+            if (type)
+            {
+                ViewModelManager.Instance.VSIStatusChangedEvent -= VSIStatusChanged;
+                this.StartPrivate();
+            }
         }
 
         protected void ProcessErrorInfor(string errorCode, string errorMsg)

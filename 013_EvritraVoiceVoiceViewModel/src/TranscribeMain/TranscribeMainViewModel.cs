@@ -28,8 +28,14 @@ namespace Evritra.Voice.VoiceViewModel.TranscribeMain
 
         public TranscribeMainViewModel()
         { 
-            
+            IsVsiAuthorized = ViewModelManager.Instance.IsVSIAvailable;
+            ViewModelManager.Instance.VSIStatusChangedEvent += OnVSIStatusChanged;
         }  
+
+        private void OnVSIStatusChanged(bool isAvailable)
+        {
+            IsVsiAuthorized = isAvailable;
+        }
 
         public TranscribeLanguageConfig ConfigInstance
         {

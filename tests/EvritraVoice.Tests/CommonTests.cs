@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using Evritra.Voice.Common.Http;
+using Xunit;
+
+namespace EvritraVoice.Tests
+{
+    public class CommonTests
+    {
+        /// <summary>
+        /// An HttpListener on 127.0.0.1 that records each request and answers it through reply,
+        /// which returns the status and the body to send.
+        /// </summary>
+        private sealed class LocalServer : IDisposable
+        {
+            public sealed class Received
+            {
+                public string Method;
+                public string PathAndQuery;
+                public WebHeaderCollection Headers;
+                public string ContentType;
+                public string Body;
+            }
+
+            private readonly HttpListener _listener = new HttpListener();
+            private readonly Func<Received, (int, string)> _reply;
+
+            public List<Received> Requests { get; } = new List<Received>();
+            public string Url { get; }
+
+            public LocalServer(Func<Received, (int, string)> reply)
+            {
+                _reply = reply;
+                Url = "http://127.0.0.1:" + FreePort() + "/";
+                _listener.Prefixes.Add(Url);
+                _listener.Start();
+                Task.Run(Serve);
+            }
+
+            public static int FreePort()
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                return port;
+            }
+
+            private async Task Serve()
+            {
+                while (_listener.IsListening)
+                {
+                    HttpListenerContext context;
+                    try
+                    {
+                        context = await _listener.GetContextAsync();
+                    }
+                    catch (Exception)
+                    {
+                        return;
+                    }
+                    var received = new Received
+                    {
+                        Method = context.Request.HttpMethod,
+                        PathAndQuery = context.Request.Url.PathAndQuery,
+                        Headers = (WebHeaderCollection)context.Request.Headers,
+                        ContentType = context.Request.ContentType,
+                        Body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd(),
+                    };
+                    lock (Requests)
+                    {
+                        Requests.Add(received);
+                    }
+                    var (status, body) = _reply(received);
+                    byte[] bytes = Encoding.UTF8.GetBytes(body);
+                    context.Response.StatusCode = status;
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                }
+            }
+
+            public void Dispose()
+            {
+                _listener.Close();
+            }
+        }
+
+        #region HttpRequest
+
+        [Fact]
+        public async Task HttpRequestGetsWithTheGivenHeaders()
+        {
+            using (var server = new LocalServer(r => (200, "hello")))
+            {
+                var headers = new Dictionary<string, string> { { "tokenCUI", "T1" } };
+                HttpResult result = await new HttpRequest(server.Url + "getNotify/?a=1", headers).GetRequestAsync();
+
+                Assert.True(result.IsSuccess);
+                Assert.Equal(200, result.StatusCode);
+                Assert.Equal("hello", result.Content);
+                Assert.Equal("GET", server.Requests[0].Method);
+                Assert.Equal("/getNotify/?a=1", server.Requests[0].PathAndQuery);
+                Assert.Equal("T1", server.Requests[0].Headers["tokenCUI"]);
+            }
+        }
+
+        [Fact]
+        public async Task HttpRequestPostsTheString()
+        {
+            using (var server = new LocalServer(r => (200, "ok")))
+            {
+                HttpResult result = await new HttpRequest(server.Url + "getFeedBackURL?a=1", new Dictionary<string, string>()).PostSrtingRequestAsync("a=1&b=2");
+
+                Assert.True(result.IsSuccess);
+                Assert.Equal("POST", server.Requests[0].Method);
+                Assert.Equal("a=1&b=2", server.Requests[0].Body);
+            }
+        }
+
+        [Fact]
+        public async Task HttpRequestUploadsOnePartPerFileNamedAfterItsPath()
+        {
+            using (var server = new LocalServer(r => (200, "ok")))
+            {
+                var buffers = new List<byte[]> { Encoding.ASCII.GetBytes("first"), Encoding.ASCII.GetBytes("second") };
+                var paths = new List<string> { Path.Combine("logs", "a.png"), Path.Combine("logs", "b.log") };
+                HttpResult result = await new HttpRequest(server.Url + "feedback?x=1", null).UploadFilesRequestAsync(buffers, paths);
+
+                Assert.True(result.IsSuccess);
+                var request = server.Requests[0];
+                Assert.StartsWith("multipart/form-data", request.ContentType);
+                Assert.Contains("name=a.png; filename=a.png", request.Body);
+                Assert.Contains("name=b.log; filename=b.log", request.Body);
+                Assert.Contains("first", request.Body);
+                Assert.Contains("second", request.Body);
+                Assert.DoesNotContain("logs", request.Body);
+            }
+        }
+
+        [Fact]
+        public async Task HttpRequestReturnsAFailedReplyAndAFailureToConnect()
+        {
+            using (var server = new LocalServer(r => (500, "broken")))
+            {
+                HttpResult result = await new HttpRequest(server.Url, null).GetRequestAsync();
+                Assert.False(result.IsSuccess);
+                Assert.Equal(500, result.StatusCode);
+                Assert.Equal("broken", result.Content);
+            }
+
+            HttpResult refused = await new HttpRequest("http://127.0.0.1:" + LocalServer.FreePort() + "/", null).GetRequestAsync();
+            Assert.False(refused.IsSuccess);
+            Assert.NotNull(refused.ErrorMessage);
+        }
+
+        #endregion
+    }
+}

@@ -3,6 +3,7 @@ using log4net.Appender;
 using log4net.Config;
 using log4net.Core;
 using log4net.Layout;
+using log4net.Repository;
 using Microsoft.Win32;
 using System;
 using System.IO;
@@ -31,6 +32,10 @@ namespace Evritra.Voice.Common
         private ILog _log;
 
         private bool _isLoaded;
+
+        private ILoggerRepository _repository;
+
+        private string _defaultLevel;
         [DllImport("kernel32.dll", EntryPoint = "OutputDebugString", CharSet = CharSet.Auto)]
         [DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
         public static extern void OutputDebugString([MarshalAs(UnmanagedType.LPTStr)] string message);
@@ -327,41 +332,9 @@ namespace Evritra.Voice.Common
                 // the logger unloaded, so a second load with the same repository name turns
                 // logging off.
                 var logRep = LogManager.CreateRepository(logRepository);
-                var levelString = defaultLevel;
-
-
-                try
-                {
-                    // A string value "logLevel" under this machine key overrides defaultLevel. A
-                    // missing key, a non-string value or a failed read keeps defaultLevel.
-                    var regKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Evritra\quatavik");
-                    if (regKey != null)
-                    {
-                        string value = regKey.GetValue("logLevel") as string;
-                        if (value != null)
-                        {
-                            levelString = value;
-                        }
-                        regKey.Close();
-                    }
-                }
-                catch (Exception)
-                {
-                }
-
-                // The match is case-sensitive. Any text not listed here, such as "debug" or
-                // "NOUSE", falls to Error rather than to defaultLevel.
-                switch (levelString)
-                {
-                    case "DEBUG": logRep.Threshold = Level.Debug; break;
-                    case "ERROR": logRep.Threshold = Level.Error; break;
-                    case "FATAL": logRep.Threshold = Level.Fatal; break;
-                    case "WARN": logRep.Threshold = Level.Warn; break;
-                    case "INFO": logRep.Threshold = Level.Info; break;
-                    case "OFF": logRep.Threshold = Level.Off; break;
-                    default: logRep.Threshold = Level.Error; break;
-
-                }
+                ApplyLogLevel(logRep, defaultLevel);
+                _repository = logRep;
+                _defaultLevel = defaultLevel;
                 BasicConfigurator.Configure(logRep, fileAppender);
                 _log = LogManager.GetLogger(logRepository, "Logger");
 
@@ -411,37 +384,9 @@ namespace Evritra.Voice.Common
                 fileAppender.ActivateOptions();
 
                 var logRep = LogManager.CreateRepository(logRepository);
-                var levelString = defaultLevel;
-
-
-                try
-                {
-                    var regKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Evritra\quatavik");
-                    if (regKey != null)
-                    {
-                        string value = regKey.GetValue("logLevel") as string;
-                        if (value != null)
-                        {
-                            levelString = value;
-                        }
-                        regKey.Close();
-                    }
-                }
-                catch (Exception)
-                {
-                }
-
-                switch (levelString)
-                {
-                    case "DEBUG": logRep.Threshold = Level.Debug; break;
-                    case "ERROR": logRep.Threshold = Level.Error; break;
-                    case "FATAL": logRep.Threshold = Level.Fatal; break;
-                    case "WARN": logRep.Threshold = Level.Warn; break;
-                    case "INFO": logRep.Threshold = Level.Info; break;
-                    case "OFF": logRep.Threshold = Level.Off; break;
-                    default: logRep.Threshold = Level.Error; break;
-
-                }
+                ApplyLogLevel(logRep, defaultLevel);
+                _repository = logRep;
+                _defaultLevel = defaultLevel;
                 BasicConfigurator.Configure(logRep, fileAppender);
                 _log = LogManager.GetLogger(logRepository, "Logger");
 
@@ -451,6 +396,59 @@ namespace Evritra.Voice.Common
             catch (Exception)
             {
                 _isLoaded = false;
+            }
+        }
+
+        /// <summary>
+        /// Re-reads the level override and applies it to the repository that the last load
+        /// created, so a level changed in the registry takes effect without a restart. Nothing
+        /// happens before a load.
+        /// </summary>
+        public void RefreshLogLevel()
+        {
+            if (_isLoaded && _repository != null)
+            {
+                ApplyLogLevel(_repository, _defaultLevel);
+            }
+        }
+
+        /// <summary>
+        /// Sets the repository's threshold from the registry override or defaultLevel.
+        /// </summary>
+        private static void ApplyLogLevel(ILoggerRepository logRep, string defaultLevel)
+        {
+            var levelString = defaultLevel;
+
+            try
+            {
+                // A string value "logLevel" under this machine key overrides defaultLevel. A
+                // missing key, a non-string value or a failed read keeps defaultLevel.
+                var regKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Evritra\quatavik");
+                if (regKey != null)
+                {
+                    string value = regKey.GetValue("logLevel") as string;
+                    if (value != null)
+                    {
+                        levelString = value;
+                    }
+                    regKey.Close();
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            // The match is case-sensitive. Any text not listed here, such as "debug" or
+            // "NOUSE", falls to Error rather than to defaultLevel.
+            switch (levelString)
+            {
+                case "DEBUG": logRep.Threshold = Level.Debug; break;
+                case "ERROR": logRep.Threshold = Level.Error; break;
+                case "FATAL": logRep.Threshold = Level.Fatal; break;
+                case "WARN": logRep.Threshold = Level.Warn; break;
+                case "INFO": logRep.Threshold = Level.Info; break;
+                case "OFF": logRep.Threshold = Level.Off; break;
+                default: logRep.Threshold = Level.Error; break;
             }
         }
 

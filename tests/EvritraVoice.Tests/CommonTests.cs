@@ -5,6 +5,8 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
+using System.Reflection;
+using Evritra.Voice.Common;
 using Evritra.Voice.Common.Http;
 using Xunit;
 
@@ -159,5 +161,109 @@ namespace EvritraVoice.Tests
         }
 
         #endregion
+
+        #region HttpRequestAgent
+
+        private static void PointAt(string field, string url)
+        {
+            typeof(HttpRequestAgent).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, url);
+        }
+
+        [Fact]
+        public void AnonymousTokenTakesANonceThenPostsWithIt()
+        {
+            using (var server = new LocalServer(r => r.PathAndQuery == "/nonce"
+                ? (200, "{\"code\":0,\"data\":\"n1\"}")
+                : (200, "{\"code\":0,\"data\":{\"access_token\":\"T\",\"expire_in\":\"3600\",\"anonymous_id\":\"A2\"}}")))
+            {
+                PointAt("_urlCsf", server.Url + "nonce");
+                PointAt("_urlAnonymous", server.Url + "simpletoken");
+                int expireTime = 0;
+                int errcode = 0;
+
+                string token = HttpRequestAgent.GetAccessTokenAnonymous(ref expireTime, ref errcode);
+
+                Assert.Equal("T", token);
+                Assert.Equal(3600, expireTime);
+                Assert.Equal(0, errcode);
+                Assert.Equal(2, server.Requests.Count);
+                Assert.Equal("POST", server.Requests[1].Method);
+                Assert.Equal("n1", server.Requests[1].Headers["csrf_token"]);
+                Assert.Contains("\"anonymous_id\":\"\"", server.Requests[1].Body);
+            }
+        }
+
+        [Fact]
+        public void AnonymousTokenStopsAtANonceErrorCode()
+        {
+            using (var server = new LocalServer(r => (200, "{\"code\":5}")))
+            {
+                PointAt("_urlCsf", server.Url + "nonce");
+                PointAt("_urlAnonymous", server.Url + "simpletoken");
+                int expireTime = 0;
+                int errcode = 0;
+
+                Assert.Null(HttpRequestAgent.GetAccessTokenAnonymous(ref expireTime, ref errcode));
+                Assert.Equal(5, errcode);
+                Assert.Single(server.Requests);
+            }
+        }
+
+        [Fact]
+        public async Task LicenceCodeIsRedeemedWithTheBearerToken()
+        {
+            using (var server = new LocalServer(r => (200, "{\"code\":0}")))
+            {
+                PointAt("_urlCodeCharge", server.Url + "coderedeem?language=");
+                HttpRequestAgent.CuiToken = "T";
+                HttpRequestAgent.Language = "en";
+
+                string reply = await HttpRequestAgent.ChargebyCode("X");
+
+                Assert.Equal("{\"code\":0}", reply);
+                Assert.Equal("/coderedeem?language=en", server.Requests[0].PathAndQuery);
+                Assert.Equal("Bearer T", server.Requests[0].Headers["Authorization"]);
+                Assert.Equal("{\"license_code\": \"X\"}", server.Requests[0].Body);
+            }
+        }
+
+        #endregion
+
+        [Fact]
+        public void FileHashMatchesOnlyTheRightDigestOfAnExistingFile()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
+            File.WriteAllText(path, "abc");
+            try
+            {
+                const string sha256 = "ba7816bf8f01cfea414140de5dae2223b00361a396177a9cb410ff61f20015ad";
+                Assert.True(CertificateValidator.Instance.CheckFileHash(path, sha256));
+                Assert.True(CertificateValidator.Instance.CheckFileHash(path, sha256.ToUpperInvariant()));
+                Assert.False(CertificateValidator.Instance.CheckFileHash(path, sha256.Replace('b', 'c')));
+                Assert.False(CertificateValidator.Instance.CheckFileHash(path + ".missing", sha256));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void LoggerWritesToTheFileLoadConfig2NamesAtItsLevel()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString(), "srv", "test.log");
+            Logger.Instance.LoadConfig2(path, "CommonTests" + Guid.NewGuid(), "INFO");
+
+            Logger.Instance.Info("CommonTests", "Write", "value {0}", 42);
+            Logger.Instance.Debug("CommonTests", "Write", "below the level");
+
+            using (var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            {
+                string text = reader.ReadToEnd();
+                Assert.Contains("CommonTests::Write:", text);
+                Assert.Contains("value 42", text);
+                Assert.DoesNotContain("below the level", text);
+            }
+        }
     }
 }

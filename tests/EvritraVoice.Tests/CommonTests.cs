@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using System.Reflection;
 using Evritra.Voice.Common;
 using Evritra.Voice.Common.Http;
+using Evritra.Voice.Common.LUDP;
 using Xunit;
 
 namespace EvritraVoice.Tests
@@ -264,6 +265,15 @@ namespace EvritraVoice.Tests
                 Assert.Contains("value 42", text);
                 Assert.DoesNotContain("below the level", text);
             }
+        }
+
+        [Fact]
+        public void ProductStatusReachesTheInitialisedTracker()
+        {
+            // The product status is sent whatever the user's opt-in, through the native library
+            // that the wrapper set up on first use.
+            Assert.Equal(0, LudpWapper.Instance.TrackProductStatus("StatusChange", "Active"));
+            Assert.True(LudpWapper.IsTrackerInitialized());
         }
     }
 }

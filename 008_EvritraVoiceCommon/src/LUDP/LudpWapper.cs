@@ -65,6 +65,26 @@ namespace Evritra.Voice.Common.LUDP
         [DefaultDllImportSearchPaths(DllImportSearchPath.SafeDirectories)]
         public static extern string getDeviceID();
 
+        /// <summary>
+        /// On Windows the SafeDirectories search finds ludp.dll beside the program. Elsewhere that
+        /// search leaves out the program's folder, so the library is looked up there.
+        /// </summary>
+        static LudpWapper()
+        {
+            if (!OperatingSystem.IsWindows())
+            {
+                NativeLibrary.SetDllImportResolver(typeof(LudpWapper).Assembly, (name, assembly, searchPath) =>
+                {
+                    IntPtr handle = IntPtr.Zero;
+                    if (name == "ludp.dll")
+                    {
+                        NativeLibrary.TryLoad(Path.Combine(Path.GetDirectoryName(assembly.Location), name), out handle);
+                    }
+                    return handle;
+                });
+            }
+        }
+
         private static object _slock = new object();
         private static LudpWapper _sInstance = null;
         private Int32 _appType;
@@ -109,7 +129,8 @@ namespace Evritra.Voice.Common.LUDP
             // or Build of 1000 or more overlaps the next field.
             uint version_code = (uint)(version.Major * Math.Pow(10, 6) + version.Minor * Math.Pow(10, 3) + version.Build);
             RegistryKey hklm = Microsoft.Win32.Registry.LocalMachine;
-            RegistryKey key = hklm.OpenSubKey(@"SOFTWARE\Evritra\WELVORO", false);
+            // There is no registry, and so no hive, outside Windows.
+            RegistryKey key = hklm?.OpenSubKey(@"SOFTWARE\Evritra\WELVORO", false);
             if (key != null)
             {
                 String channel = key.GetValue(WELVORODefine.ProductChannel) as String;
@@ -143,9 +164,8 @@ namespace Evritra.Voice.Common.LUDP
             };
 
             IntPtr pconfig = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(LUDP_CONFIG)));
-            // The buffer is new and uninitialised, yet fDeleteOld true tells the marshaller to
-            // free old contents it does not have.
-            Marshal.StructureToPtr(config, pconfig, true);
+            // The buffer is new and holds nothing to free, so fDeleteOld is false.
+            Marshal.StructureToPtr(config, pconfig, false);
             initialize2(IntPtr.Zero, pconfig);
             // The block is freed straight after the call, so the library must not keep the
             // pointer.

@@ -124,7 +124,7 @@ namespace Evritra.Voice.Common
 
                     // The link opens in the shell's registered mailto handler; if there is none,
                     // the outer catch only logs the error.
-                    Process.Start(mailBuilder.ToString());
+                    Process.Start(new ProcessStartInfo(mailBuilder.ToString()) { UseShellExecute = true });
                 }
             }
             catch (Exception e)

@@ -7,6 +7,7 @@ using System.Windows.Threading;
 using SeldeVia.Views;
 using SeldeVia.Common;
 using SeldeVia.ViewModel;
+using Evritra.Voice.Common;
 
 namespace SeldeVia
 {

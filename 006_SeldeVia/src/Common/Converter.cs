@@ -4,6 +4,7 @@ using System.Security.Principal;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Interop;
+using Evritra.Voice.Common;
 
 namespace SeldeVia.Common
 {

@@ -7,6 +7,7 @@ using Microsoft.Win32;
 using System.Windows;
 using System.Windows.Interop;
 using System.Collections.Generic;
+using Evritra.Voice.Common;
 
 
 namespace SeldeVia.Common

@@ -6,6 +6,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
+using Evritra.Voice.Common;
 
 namespace SeldeVia.Common
 {

@@ -1,5 +1,6 @@
 using System;
 using SeldeVia.Common;
+using Evritra.Voice.Common;
 
 namespace SeldeVia.ViewModel
 {

@@ -1,6 +1,7 @@
 using SeldeVia.Common;
 using SeldeVia.Properties;
 using System;
+using Evritra.Voice.Common;
 
 namespace SeldeVia.ViewModel
 {

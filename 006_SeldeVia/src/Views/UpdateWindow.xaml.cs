@@ -6,6 +6,7 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using SeldeVia.Common;
 using SeldeVia.ViewModel;
+using Evritra.Voice.Common;
 
 namespace SeldeVia.Views
 {

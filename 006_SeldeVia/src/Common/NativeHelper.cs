@@ -107,6 +107,12 @@ namespace SeldeVia.Common
             try
             {
                 int Description;
+                // wininet exists on Windows only. Elsewhere a network interface that is up counts as
+                // a connection, as a LAN does for InternetGetConnectedState.
+                if (!OperatingSystem.IsWindows())
+                {
+                    return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
+                }
                 return InternetGetConnectedState(out Description, 0);
             }
             catch (Exception ex)

@@ -267,10 +267,12 @@ namespace SeldeVia.Common
                     return false;
                 }
 
+                // The shell starts the installer, so Windows can ask for the elevation it needs.
                 var startInfo = new ProcessStartInfo
                 {
                     FileName = packPath,
-                    Arguments = arguments
+                    Arguments = arguments,
+                    UseShellExecute = true
                 };
 
                 installProcess = new Process

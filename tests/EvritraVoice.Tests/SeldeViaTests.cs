@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
+using SeldeVia.Common;
+using Xunit;
+
+namespace EvritraVoice.Tests
+{
+    /// <summary>
+    /// Part 006: the updater's check and download steps in UpdateCore against a feed and a package
+    /// served on 127.0.0.1. The registry holding the installed version is absent here, so the
+    /// installed version goes into the comparison UpdateCore.CheckPackageUpdates makes.
+    /// </summary>
+    public class SeldeViaTests
+    {
+        private const string Feed =
+            "<updates><quatavik><version>3.3.53.10031</version>" +
+            "<url>http://127.0.0.1/dtsw/QUATAVIK/VoiceAssistantSetup.exe</url>" +
+            "<installArguments>/VERYSILENT /NORESTART</installArguments>" +
+            "<updateContent lang=\"zh-CN\"><item>A</item></updateContent>" +
+            "<updateContent lang=\"en-US\"><item>Fix A</item><item>Add B</item></updateContent>" +
+            "</quatavik></updates>";
+
+        [Fact]
+        public void Check_NewerFeedVersionIsAnUpdate_InstalledVersionIsNone()
+        {
+            using (var server = new LocalServer(c => LocalServer.Send(c.Response, 200, Encoding.UTF8.GetBytes(Feed))))
+            {
+                var info = FetchFeed(server);
+
+                Assert.True(info.IsValid());
+                Assert.Equal("3.3.53.10031", info.Version);
+                Assert.Equal("http://127.0.0.1/dtsw/QUATAVIK/VoiceAssistantSetup.exe", info.DownloadURL);
+                Assert.Equal("/VERYSILENT /NORESTART", info.InstallArguments);
+                Assert.Equal("<item>A</item>", info.UpdateContents_zh);
+                Assert.Equal("<item>Fix A</item><item>Add B</item>", info.UpdateContents_en);
+                Assert.True((bool) Call("CheckVersion", "3.3.9.20000", info.Version));
+                Assert.False((bool) Call("CheckVersion", "3.3.53.10031", info.Version));
+            }
+        }
+
+        [Fact]
+        public void Check_MalformedFeedGivesNoUpdateInfo()
+        {
+            var broken = Encoding.UTF8.GetBytes("<updates><quatavik><version>3.3.53.10031</version>");
+            using (var server = new LocalServer(c => LocalServer.Send(c.Response, 200, broken)))
+            {
+                Assert.Null(FetchFeed(server));
+            }
+        }
+
+        [Fact]
+        public void Download_ResumesPartialPackageWithRange_ThenSignatureCheckFails()
+        {
+            var package = new byte[200000];
+            new Random(6).NextBytes(package);
+            const int onDisk = 50000;
+            string range = null;
+            using (var server = new LocalServer(c =>
+            {
+                range = c.Request.Headers["Range"];
+                var from = range == null ? 0 : int.Parse(range.Substring(6).TrimEnd('-'));
+                LocalServer.Send(c.Response, range == null ? 200 : 206, package.Skip(from).ToArray());
+            }))
+            {
+                var dir = Path.Combine(Path.GetTempPath(), "seldevia-" + Guid.NewGuid());
+                Directory.CreateDirectory(dir);
+                var path = Path.Combine(dir, "VoiceAssistantSetup.exe");
+                File.WriteAllBytes(path, package.Take(onDisk).ToArray());
+                var info = new UpdateInfoData {Version = "3.3.53.10031", DownloadURL = server.Url + "VoiceAssistantSetup.exe"};
+                var fileInfo = new DownLoadFileInfoData
+                {
+                    FileStatus = DownLoadFileStatus.LocalFile_UnDownLoaded,
+                    CurrentDownLoadSize = onDisk,
+                    LocalStorePath = path
+                };
+                var events = new List<UpdateEventData>();
+                Action<UpdateEventData> record = e => events.Add(e);
+                UpdateCore.Instance.UpdateEvent += record;
+                try
+                {
+                    Call("DownLoadInstallPack", info, fileInfo);
+                }
+                finally
+                {
+                    UpdateCore.Instance.UpdateEvent -= record;
+                }
+
+                Assert.Equal("bytes=50000-", range);
+                Assert.Equal(package, File.ReadAllBytes(path));
+                var progress = events.Last(e => e.Status == UpdateStatus.Downloading);
+                Assert.Equal(package.Length, progress.DownLoadedSize);
+                Assert.Equal(package.Length, progress.TotalSize);
+                // The package carries no signature, so it is reported as a failed download.
+                Assert.DoesNotContain(events, e => e.Status == UpdateStatus.Downloaded);
+                Assert.Equal(UpdateStatus.Error, events.Last().Status);
+                Assert.Equal(UpdateErrorCode.ERR_Download_Failed, events.Last().ErrorCode);
+                Assert.Equal(path, events.Last().LocalStorePath);
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
+        /// Points the production feed URL that UpdateCore keeps at the server, then fetches and
+        /// parses the feed as CheckPackageUpdates does.
+        /// </summary>
+        private static UpdateInfoData FetchFeed(LocalServer server)
+        {
+            typeof(UpdateCore).GetField("_updateInfoUrl", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(UpdateCore.Instance, server.Url + "dtsw/QUATAVIK/VoiceAssistant.xml");
+            var data = (string) Call("DownLoadUpdateInfo", false);
+            return (UpdateInfoData) Call("ParseDataXml", data);
+        }
+
+        private static object Call(string method, params object[] args)
+        {
+            return typeof(UpdateCore).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(UpdateCore.Instance, args);
+        }
+
+        private sealed class LocalServer : IDisposable
+        {
+            private readonly HttpListener _listener = new HttpListener();
+
+            public readonly string Url;
+
+            public LocalServer(Action<HttpListenerContext> handle)
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                Url = $"http://127.0.0.1:{((IPEndPoint) probe.LocalEndpoint).Port}/";
+                probe.Stop();
+                _listener.Prefixes.Add(Url);
+                _listener.Start();
+                Task.Run(() =>
+                {
+                    while (_listener.IsListening)
+                    {
+                        try
+                        {
+                            handle(_listener.GetContext());
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
+                });
+            }
+
+            public static void Send(HttpListenerResponse response, int status, byte[] body)
+            {
+                response.StatusCode = status;
+                response.ContentLength64 = body.Length;
+                response.OutputStream.Write(body, 0, body.Length);
+                response.Close();
+            }
+
+            public void Dispose()
+            {
+                _listener.Close();
+            }
+        }
+    }
+}

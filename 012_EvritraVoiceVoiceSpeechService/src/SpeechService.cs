@@ -51,9 +51,7 @@ namespace Evritra.Voice.VoiceSpeechService
             SubtitleConfigInfo = transConfigInfo;
             VoiceinputConfigInfo = dictaConfigInfo;
             EasyTranslationConfigInfo = transConfigInfo;
-            // This logs "Begin" a second time, so the log cannot tell the start of the update from
-            // its end.
-            Logger.Instance.Info("SpeechService", "UpdateConfigInfo", "Begin");
+            Logger.Instance.Info("SpeechService", "UpdateConfigInfo", "End");
         }
 
         /// <summary>

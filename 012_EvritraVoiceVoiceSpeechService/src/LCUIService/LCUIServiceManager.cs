@@ -242,7 +242,7 @@ namespace Evritra.Voice.VoiceSpeechService.LCUIService
                 // The stop command is sent again after any failure, so the engine is still told to
                 // stop even if raising the StopStarted event threw.
                 await StopTranslationPrivate();
-                Logger.Instance.Info(ClassName, "StopTranslationExecute", "End, exception={1}", ex.Message);
+                Logger.Instance.Info(ClassName, "StopTranslationExecute", "End, exception={0}", ex.Message);
             }
             
         }
@@ -604,7 +604,7 @@ namespace Evritra.Voice.VoiceSpeechService.LCUIService
                 // The stop command is sent again after any failure so the engine is still told to
                 // stop.
                 await StopSubtitlePrivate();
-                Logger.Instance.Info(ClassName, "StopSubtitleExecute", "End, exception={1}", ex.Message);
+                Logger.Instance.Info(ClassName, "StopSubtitleExecute", "End, exception={0}", ex.Message);
             }
 
         }
@@ -934,7 +934,7 @@ namespace Evritra.Voice.VoiceSpeechService.LCUIService
                 // was reached before the failure.
                 await StopVoiceinputPrivate();
                 InvokeVoiceinputEvent(this, new ServiceVoiceinputEventArgs() { Type = SpeechServiceEventType.VoiceinputStopStarted, Status = VoiceinputStatus });
-                Logger.Instance.Info(ClassName, "StopVoiceinputExecute", "End, exception={1}", ex.Message);
+                Logger.Instance.Info(ClassName, "StopVoiceinputExecute", "End, exception={0}", ex.Message);
             }
 
         }
@@ -1195,8 +1195,7 @@ namespace Evritra.Voice.VoiceSpeechService.LCUIService
             }
             catch (Exception ex)
             {
-                // The logged status is TranslationStatus, not EasyTranslationStatus.
-                Logger.Instance.Info(ClassName, "StartEasyTranslationExecute", "End, Status={0}, exception={1}", TranslationStatus, ex.Message);
+                Logger.Instance.Info(ClassName, "StartEasyTranslationExecute", "End, Status={0}, exception={1}", EasyTranslationStatus, ex.Message);
                 errorMsg = ex.Message;
                 isStarted = false;
             }
@@ -1240,7 +1239,7 @@ namespace Evritra.Voice.VoiceSpeechService.LCUIService
             {
                 // The stop command is re-sent after any failure.
                 await StopEasyTranslationPrivate();
-                Logger.Instance.Info(ClassName, "StopEasyTranslationExecute", "End, exception={1}", ex.Message);
+                Logger.Instance.Info(ClassName, "StopEasyTranslationExecute", "End, exception={0}", ex.Message);
             }
         }
         private async Task<bool> StartEasyTranslationPrivate(string savingPathName, string captureDeviceName, string renderDeviceName)

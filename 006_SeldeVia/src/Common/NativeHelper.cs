@@ -107,11 +107,11 @@ namespace SeldeVia.Common
             try
             {
                 int Description;
-                // wininet exists on Windows only. Elsewhere a network interface that is up counts as
-                // a connection, as a LAN does for InternetGetConnectedState.
+                // wininet exists on Windows only. Elsewhere nothing can tell beforehand, so the
+                // request is tried and its own failure handling decides.
                 if (!OperatingSystem.IsWindows())
                 {
-                    return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
+                    return true;
                 }
                 return InternetGetConnectedState(out Description, 0);
             }

@@ -6,6 +6,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
+using Evritra.Voice.Common;
 
 namespace SeldeVia.Common
 {
@@ -266,10 +267,12 @@ namespace SeldeVia.Common
                     return false;
                 }
 
+                // The shell starts the installer, so Windows can ask for the elevation it needs.
                 var startInfo = new ProcessStartInfo
                 {
                     FileName = packPath,
-                    Arguments = arguments
+                    Arguments = arguments,
+                    UseShellExecute = true
                 };
 
                 installProcess = new Process

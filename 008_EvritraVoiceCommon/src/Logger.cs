@@ -286,6 +286,7 @@ namespace Evritra.Voice.Common
         public void LoadConfig(string appName, string logFile, string logRepository = null, string defaultLevel = "OFF")
         {
             _isLoaded = false;
+            _repository = null;
             // The repository name defaults to the log file name. A null logFile then gives a null
             // repository too, which is handled by the default branch below.
             if (logRepository == null)
@@ -355,6 +356,7 @@ namespace Evritra.Voice.Common
         public void LoadConfig2(string logFullname, string logRepository = null, string defaultLevel = "OFF")
         {
             _isLoaded = false;
+            _repository = null;
             // logRepository can't be null after this line, so the default-configuration branch
             // below never runs.
             if (logRepository == null)

@@ -1,4 +1,5 @@
 using Evritra.Voice.ActionEngine.DesktopSettings;
+using System;
 using System.Threading.Tasks;
 using Windows.Devices.Radios;
 using Evritra.Voice.Common;
@@ -7,7 +8,7 @@ namespace Evritra.Voice.ActionEngine
 {
     partial class BluetoothChangedNotifier : SystemPropertyChangedNotifier
     {
-        private static readonly string ClassName = "BrightnessChangedNotifier";
+        private static readonly string ClassName = "BluetoothChangedNotifier";
 
         public override string PropertyName => $"BluetoothRadioOnOff";
 

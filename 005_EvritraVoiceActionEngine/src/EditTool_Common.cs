@@ -89,7 +89,7 @@ namespace Evritra.Voice.ActionEngine
                     // The resource key is the enum member name, so renaming a ToolType member
                     // breaks this lookup unless the resource key is renamed as well. If the key is
                     // missing, the string is null.
-                    return UIAutomation.EditTool.ResourceManager.GetString(Type.Value.ToString(), CurrentCulture);
+                    return EditTool.ResourceManager.GetString(Type.Value.ToString(), CurrentCulture);
                 }
             }
 
@@ -138,7 +138,7 @@ namespace Evritra.Voice.ActionEngine
 
                     // As with the tool type, the enum member name is the resource key, so renaming
                     // a ToolColor member requires renaming its resource entry too.
-                    return UIAutomation.EditTool.ResourceManager.GetString(Color.Value.ToString(), CurrentCulture);
+                    return EditTool.ResourceManager.GetString(Color.Value.ToString(), CurrentCulture);
                 }
             }
 
@@ -165,7 +165,7 @@ namespace Evritra.Voice.ActionEngine
             /// <summary>
             /// The colors of the alternates, but in localized form.
             /// </summary>
-            public IEnumerable<string> LocalizedColorAlternates => _localizedColorAlternates ?? (_localizedColorAlternates = Color.HasValue && AlternatesMap.ContainsKey(Color.Value) ? AlternatesMap[Color.Value]?.Select(c => UIAutomation.EditTool.ResourceManager.GetString(c.ToString(), CurrentCulture)) : new List<string>(0));
+            public IEnumerable<string> LocalizedColorAlternates => _localizedColorAlternates ?? (_localizedColorAlternates = Color.HasValue && AlternatesMap.ContainsKey(Color.Value) ? AlternatesMap[Color.Value]?.Select(c => EditTool.ResourceManager.GetString(c.ToString(), CurrentCulture)) : new List<string>(0));
 
             /// <summary>
             /// Later options overwrite earlier ones, so the last ToolType and the last ToolColor in

@@ -625,7 +625,7 @@ namespace Evritra.Voice.ActionEngine
 
                 // Pens and highlighters are combined colour-and-tool controls. They need a colour
                 // check and are selected through SelectElementAndEnsureDrawButton.
-                if (requestedTool.Type is EditTool_Common.ToolType.Highlighter or EditTool_Common.ToolType.Pen_Style1 or EditTool_Common.ToolType.Pen_Style2)
+                if (requestedTool.Type is EditTool_Common.ToolType.Highlighter or EditTool_Common.ToolType.Pen or EditTool_Common.ToolType.Pencil)
                 {
                     // A different colour is never selected directly. It is remembered only if it
                     // equals one of the requested colour's alternates, and the search then

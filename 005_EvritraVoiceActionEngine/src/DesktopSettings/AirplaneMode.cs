@@ -81,7 +81,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
 
             // Set before subscribing and launching, so the handler compares against a title in the
             // current OS language.
-            CurrentCulture = Common.GetAppLang.GetOSLanguage();
+            CurrentCulture = GetAppLang.GetOSLanguage();
             
             nint hwndNetworkConnections = IntPtr.Zero;
             // Signalled by the local handler once the network window becomes foreground. The

@@ -25,7 +25,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
         {
             Logger.Instance.Info(ClassName, nameof(ToggleAirplaneResponse), $"Airplane Mode Dispatcher Entry");
 
-            OSPlatform ospf = Common.GetOSInfo.GetOSPlatform();
+            OSPlatform ospf = GetOSInfo.GetOSPlatform();
 
             switch (ospf)
             {

@@ -663,7 +663,7 @@ namespace Evritra.Voice.ActionEngine
 
 
                 // at this point we found a matching tool with that request, but it is not
-                // a Highlighter/Pen(_Styles), so it wasn't a combo element
+                // a Highlighter/Pen/Pencil, so it wasn't a combo element
 
                 // Select the item
                 IUIAutomationInvokePattern tool_invoke_pattern = (IUIAutomationInvokePattern)   element.GetCurrentPattern(UIA_PatternIds.UIA_InvokePatternId);

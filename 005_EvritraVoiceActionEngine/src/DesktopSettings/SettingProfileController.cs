@@ -36,9 +36,9 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
         {
             Language = language;
 
-            // Start from an empty list so that a missing file leaves an empty list rather than
-            // null.
+            // Start from the default profiles, so that a missing file leaves the defaults.
             ProfileList = new Dictionary<String, SettingProfile>();
+            CreateDefaultProfiles();
 
             if (File.Exists(Paths.SettingsProfilesFilename))
             {
@@ -87,8 +87,6 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
         private void LoadProfileList()
         {
             try {
-                CreateDefaultProfiles();
-
                 var fileContents = File.ReadAllText(Paths.SettingsProfilesFilename);
                 if(string.IsNullOrEmpty(fileContents))
                 {
@@ -96,7 +94,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
                     return;
                 }
                 // The deserialized dictionary replaces ProfileList entirely. The stored names and
-                // values win over the defaults added above.
+                // values win over the defaults added in Initialize.
                 ProfileList = JsonConvert.DeserializeObject<Dictionary<String,SettingProfile>>(fileContents);
             }
             catch (Exception e) {
@@ -298,7 +296,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
             }
 
             if (MicrophoneOnOffValue != null && MicrophoneOnOffSet) {
-                AudioDevices.MicrophoneToggle((Boolean) !MicrophoneOnOffValue);
+                AudioDevices.MicrophoneToggle((Boolean) MicrophoneOnOffValue);
             }
 
             if (MicrophoneBeamformingValue != null && MicrophoneBeamformingSet) {

@@ -57,7 +57,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
             // Subscribe before starting the page, so the foreground change caused by the launch is
             // not missed.
             WindowManager.Instance.ForegroundWindowChanged += ForegroundWindowChangedHandler;
-            Process.Start("ms-settings:nightlight");
+            Process.Start(new ProcessStartInfo("ms-settings:nightlight") { UseShellExecute = true });
 
             // Waits up to 8 s for the Settings window to come to the foreground.
             if (!SettingsWindowOpenEvent.WaitOne(TimeSpan.FromSeconds(8)))

@@ -7,6 +7,7 @@ using Microsoft.Win32;
 using System.Windows;
 using System.Windows.Interop;
 using System.Collections.Generic;
+using Evritra.Voice.Common;
 
 
 namespace SeldeVia.Common
@@ -106,6 +107,12 @@ namespace SeldeVia.Common
             try
             {
                 int Description;
+                // wininet exists on Windows only. Elsewhere nothing can tell beforehand, so the
+                // request is tried and its own failure handling decides.
+                if (!OperatingSystem.IsWindows())
+                {
+                    return true;
+                }
                 return InternetGetConnectedState(out Description, 0);
             }
             catch (Exception ex)

@@ -10,6 +10,8 @@ namespace Shell32
     public interface Folder
     {
         FolderItem ParseName(string bName);
+
+        string GetDetailsOf(object vItem, int iColumn);
     }
 
     [ComImport, Guid("00020400-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]

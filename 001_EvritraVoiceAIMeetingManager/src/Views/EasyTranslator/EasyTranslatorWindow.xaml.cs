@@ -15,7 +15,6 @@ using Evritra.Voice.VoiceViewModel;
 using Evritra.Voice.VoiceViewModel.Model;
 using Evritra.Voice.VoiceViewModel.ViewModel;
 using Evritra.Voice.VoiceViewModel.ViewModel.EasyTranslator;
-using Evritra.Voice.VoiceViewModel.ViewModel.Presenter;
 
 namespace Evritra.Voice.AIMeetingManager.Views.EasyTranslator
 {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using Evritra.Voice.AIMeetingManager.Controls.ListViewController;
 using Evritra.Voice.Common.LUDP;
 using Evritra.Voice.VoiceViewModel;
 using Evritra.Voice.VoiceViewModel.ViewModel.NoteEditor;

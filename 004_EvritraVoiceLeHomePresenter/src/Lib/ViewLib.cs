@@ -91,7 +91,7 @@ namespace Evritra.Voice.LeHomePresenter.Lib
         /// that matches the direction is attached; the other one is ignored.
         /// </summary>
         public static void FadeAnimation(DependencyObject target, bool isFadeIn, double duration,
-            EventHandler showSbCompleted, EventHandler hideSbCompleted)
+            EventHandler showSbCompleted = null, EventHandler hideSbCompleted = null)
         {
             var animationDuration = new Duration(TimeSpan.FromMilliseconds(duration));
             if (isFadeIn)
@@ -271,7 +271,7 @@ namespace Evritra.Voice.LeHomePresenter.Lib
         /// </summary>
         public static void ChangeCommonUISize(WindowSizeState state,
             StackPanel winControlPanel, Button minButton, Button sizeButton, Button closeButton,
-            TextBlock titleTB, TextBlock titleTB2
+            TextBlock titleTB = null, TextBlock titleTB2 = null
             )
         {
             if (state == WindowSizeState.NormalSize)

@@ -1,4 +1,4 @@
-using NavigationService;
+using static Evritra.Voice.LeHomePresenter.Service.NavigationService;
 
 namespace Evritra.Voice.LeHomePresenter.Service
 {

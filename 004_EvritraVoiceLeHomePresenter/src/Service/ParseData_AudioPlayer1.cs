@@ -1,7 +1,6 @@
 using Evritra.Voice.Common;
 using Evritra.Voice.LeHomePresenter.Bean.XUI.Template;
-using Evritra.Voice.LeHomePresenter.Template.AudioPlayer1;
-using Evritra.Voice.ViewModel;
+using static Evritra.Voice.LeHomePresenter.Template.AudioPlayer1;
 using System.Windows;
 
 namespace Evritra.Voice.LeHomePresenter.Service

@@ -1,7 +1,6 @@
 using Evritra.Voice.Common;
 using Evritra.Voice.LeHomePresenter.Bean.XUI.Template;
-using Evritra.Voice.LeHomePresenter.Template.AudioPlayer2;
-using Evritra.Voice.ViewModel;
+using static Evritra.Voice.LeHomePresenter.Template.AudioPlayer2;
 using System.Windows;
 using static Evritra.Voice.LeHomePresenter.Service.NavigationService;
 

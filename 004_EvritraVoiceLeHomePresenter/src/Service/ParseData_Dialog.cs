@@ -1,6 +1,6 @@
 using Evritra.Voice.Common;
 using Evritra.Voice.LeHomePresenter.Bean.XUI.Template;
-using Evritra.Voice.LeHomePresenter.Template.Dialog;
+using static Evritra.Voice.LeHomePresenter.Template.Dialog;
 
 namespace Evritra.Voice.LeHomePresenter.Service
 {

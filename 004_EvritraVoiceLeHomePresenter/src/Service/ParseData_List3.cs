@@ -1,6 +1,6 @@
 using Evritra.Voice.Common;
 using Evritra.Voice.LeHomePresenter.Bean.XUI.Template;
-using Evritra.Voice.LeHomePresenter.Template.List3;
+using static Evritra.Voice.LeHomePresenter.Template.List3;
 
 namespace Evritra.Voice.LeHomePresenter.Service
 {

@@ -1,7 +1,7 @@
 using System;
 using Evritra.Voice.Common;
 using Evritra.Voice.LeHomePresenter.Bean.XUI.Template;
-using Evritra.Voice.LeHomePresenter.Template.List5;
+using static Evritra.Voice.LeHomePresenter.Template.List5;
 
 namespace Evritra.Voice.LeHomePresenter.Service
 {

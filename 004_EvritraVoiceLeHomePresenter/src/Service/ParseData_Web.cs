@@ -1,8 +1,7 @@
 using Evritra.Voice.Common;
 using Evritra.Voice.DataModels;
 using Evritra.Voice.LeHomePresenter.Bean.XUI.Template;
-using Evritra.Voice.LeHomePresenter.Template.Web;
-using Evritra.Voice.ViewModel;
+using static Evritra.Voice.LeHomePresenter.Template.Web;
 using System.Windows;
 
 namespace Evritra.Voice.LeHomePresenter.Service

@@ -5,9 +5,7 @@ using Evritra.Voice.LeHomePresenter.Bean;
 using Evritra.Voice.LeHomePresenter.Bean.XUI;
 using Evritra.Voice.LeHomePresenter.Bean.XUI.Template;
 using Evritra.Voice.LeHomePresenter.Lib;
-using Evritra.Voice.LeHomePresenter.Template.AudioPlayer1;
-using Evritra.Voice.LeHomePresenter.View;
-using Evritra.Voice.LeHomePresenter.View.XUI;
+using Evritra.Voice.LeHomePresenter.Template;
 
 namespace Evritra.Voice.LeHomePresenter.Service
 {

@@ -1,10 +1,9 @@
 using Evritra.Voice.Common;
 using Evritra.Voice.DataModels;
-using Evritra.Voice.LeHomePresenter.Lib.ViewLib;
-using Evritra.Voice.LeHomePresenter.Parser.Bean;
+using static Evritra.Voice.LeHomePresenter.Lib.ViewLib;
 using Evritra.Voice.LeHomePresenter.Player;
 using Evritra.Voice.LeHomePresenter.Service;
-using Evritra.Voice.LeHomePresenter.Service.NavigationService;
+using static Evritra.Voice.LeHomePresenter.Service.NavigationService;
 using Evritra.Voice.LeHomePresenter.XUI;
 using System;
 using System.Threading.Tasks;
@@ -12,7 +11,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
-using MarkUpService = Evritra.Voice.LeHomePresenter.Service.MarkUpService;
 
 namespace Evritra.Voice.LeHomePresenter.Template
 {
@@ -181,7 +179,7 @@ namespace Evritra.Voice.LeHomePresenter.Template
             LeHomeManager.ELVAClientWindowSizeUpdated += LeHomeManager_ELVAClientWindowSizeUpdated;
         }
 
-        private void LeHomeManager_ELVAClientWindowSizeUpdated(DataModels.UI.VoicePanelWindowStatusData voicePanelStatus)
+        private void LeHomeManager_ELVAClientWindowSizeUpdated(Evritra.Voice.DataModels.UI.VoicePanelWindowStatusData voicePanelStatus)
         {
             LeHomeManager.Instance.UpdateWindowParams(voicePanelStatus);
         }

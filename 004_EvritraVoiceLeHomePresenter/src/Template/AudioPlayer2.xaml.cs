@@ -7,7 +7,8 @@ namespace Evritra.Voice.LeHomePresenter.Template
     using System.Windows.Media.Imaging;
     using Evritra.Voice.DataModels.UI;
     using Evritra.Voice.Common;
-    using Lib.ViewLib;
+    using static Lib.ViewLib;
+    using UIHelper = Lib.ViewLib;
     using Directive;
     using VoiceViewModel.Common;
 

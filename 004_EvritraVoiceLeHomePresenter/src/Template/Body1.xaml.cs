@@ -9,8 +9,8 @@ namespace Evritra.Voice.LeHomePresenter.Template
     using Evritra.Voice.DataModels.UI;
     using Evritra.Voice.Common;
     using Evritra.Voice.VoiceViewModel.Response;
-    using LeHomePresenter.VoicePanel;
-    using Lib.ViewLib;
+    using static Lib.ViewLib;
+    using UIHelper = Lib.ViewLib;
 
     /// <summary>
     /// Body1.xaml 的交互逻辑

@@ -1,7 +1,7 @@
 using Evritra.Voice.Common;
 using Evritra.Voice.DataModels.UI;
 using Evritra.Voice.LeHomePresenter.Lib;
-using Evritra.Voice.LeHomePresenter.Service.NavigationService;
+using static Evritra.Voice.LeHomePresenter.Service.NavigationService;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -11,7 +11,7 @@ using System.Windows.Threading;
 using Evritra.Voice.Common;
 using Evritra.Voice.VoiceViewModel.Common;
 using Evritra.Voice.LeHomePresenter.Lib;
-using Evritra.Voice.LeHomePresenter.Service.NavigationService;
+using static Evritra.Voice.LeHomePresenter.Service.NavigationService;
 using Evritra.Voice.DataModels.UI;
 
 namespace Evritra.Voice.LeHomePresenter.Template

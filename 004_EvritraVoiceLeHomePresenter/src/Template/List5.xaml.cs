@@ -1,7 +1,8 @@
 using Evritra.Voice.Common;
 using Evritra.Voice.DataModels.UI;
-using Evritra.Voice.LeHomePresenter.Lib.ViewLib;
-using Evritra.Voice.LeHomePresenter.Service.NavigationService;
+using Evritra.Voice.LeHomePresenter.Lib;
+using static Evritra.Voice.LeHomePresenter.Lib.ViewLib;
+using static Evritra.Voice.LeHomePresenter.Service.NavigationService;
 using Evritra.Voice.VoiceViewModel.Common;
 using System;
 using System.Collections;
@@ -266,7 +267,7 @@ namespace Evritra.Voice.LeHomePresenter.Template
             // already added.
             try
             {
-                IDataModel nouseData = cData.dataModel;
+                IDataModel nouseData = cData.dataModel as IDataModel;
 
                 // Rows are built from cDataLocal, the data captured when the window was created.
                 InitUIData(cDataLocal,reason);

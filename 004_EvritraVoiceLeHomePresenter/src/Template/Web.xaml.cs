@@ -1,6 +1,7 @@
 using Evritra.Voice.Common;
-using Evritra.Voice.LeHomePresenter.Lib.ViewLib;
-using Evritra.Voice.LeHomePresenter.Service.NavigationService;
+using Evritra.Voice.LeHomePresenter.Lib;
+using static Evritra.Voice.LeHomePresenter.Lib.ViewLib;
+using static Evritra.Voice.LeHomePresenter.Service.NavigationService;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
 using System;

@@ -81,13 +81,13 @@ namespace Evritra.Voice.LeHomePresenter.Directive
         }
 
         /// <summary>
-        /// Payloads arrive as objects, so they are serialised to JSON and parsed again by the
-        /// string overload.
+        /// A string payload is already the template JSON; any other object is serialised to JSON
+        /// and parsed again by the string overload.
         /// </summary>
         public void OnTemplateHandler(string dialogID, object payload)
         {
 
-            var p = JsonConvert.SerializeObject(payload);
+            var p = payload as string ?? JsonConvert.SerializeObject(payload);
             OnTemplateHandler(dialogID, p);
         }
 

@@ -74,7 +74,7 @@ namespace Evritra.Voice.LeHomePresenter.XUI.UWP
         /// </summary>
         public void SetVcnInfo(string VcnInfo)
         {
-            
+            LeHomeManager.Instance.VSIOpt_Helper(OptDef.VCNINFO, VcnInfo);
         }
 
 

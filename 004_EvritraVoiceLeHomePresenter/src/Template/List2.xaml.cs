@@ -297,10 +297,10 @@ namespace Evritra.Voice.LeHomePresenter.Template
             biasHT[skillId] = xp;
             ELeavePage(cDataLocal.vcnObject, cDataLocal.beanData, this.GetType());
 
-            if (ViewLib.CloseReason.ByCode == reason)
+            if (ViewLib.CloseReason.ByClick == reason)
             {
-                // Only a close made by code closes the client as well. The close button just hides
-                // this window.
+                // As on every other card, the close button closes the client as well; a close made
+                // by code (navigation to another card) only hides this window.
                 LeHomeManager.Instance.CloseClient();
             }
         }

@@ -78,7 +78,8 @@ namespace Evritra.Voice.LeHomePresenter
 
         #region start
         /// <summary>
-        /// Call once at the client's start, on the UI thread, before any directive arrives.
+        /// Call once at the client's start, once its WPF Application exists (the cards are opened
+        /// through Application.Current's dispatcher) and before any directive arrives.
         /// </summary>
         public void Start()
         {

@@ -28,7 +28,7 @@ namespace Evritra.Voice.LeHomePresenter
     }
 
     /// <summary>
-    /// Options handed to the speech engine with a playback event.
+    /// Options for the speech engine; AudioPlayer.EventAudioPlayBack creates one and sets none.
     /// </summary>
     public class CuiOptionData
     {

@@ -86,13 +86,21 @@ namespace SeldeVia.Common
                 isTest = true;
             }
 
+            return CheckPackageUpdates(isTest, GetCurrentAppVersion());
+        }
+
+        /// <summary>
+        /// The same check with the feed and the installed version given by the caller: ZalsaBex takes
+        /// its test flag from its command line and compares with the version its window shows.
+        /// </summary>
+        public (bool hasNewVersion, UpdateInfoData updateInfo) CheckPackageUpdates(bool isTest, string currentVer)
+        {
             var hasNewVersion = false;
             UpdateInfoData update = null;
             // The work runs on a pool thread, but Wait blocks the caller until it finishes, so
             // this method returns synchronously with the final result.
             Task.Run(() =>
             {
-                var currentVer = GetCurrentAppVersion();
                 var data = DownLoadUpdateInfo(isTest);
                 var updateInfo = ParseDataXml(data);
                 if (updateInfo == null || !updateInfo.IsValid())

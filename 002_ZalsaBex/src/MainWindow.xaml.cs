@@ -13,6 +13,7 @@ using System.Windows.Interop;
 using System.Text.RegularExpressions;
 using System.IO.Pipes;
 using ZalsaBex.Utils;
+using Evritra.Voice.Common;
 
 namespace ZalsaBex
 {
@@ -135,7 +136,7 @@ namespace ZalsaBex
         {
             try
             {
-                SendIPCMsg("ok");
+                CommonHelper.Instance.SendIPCMsg("ok");
                 Quit();
                 this.Close();
             }
@@ -153,7 +154,7 @@ namespace ZalsaBex
         // 取消更新
         private void NextCommand(object sender, RoutedEventArgs e)
         {
-            SendIPCLudpMsg((int)ToClientDataType.CompleteCancle);
+            CommonHelper.Instance.SendIPCLudpMsg((int)ToClientDataType.CompleteCancle);
             CloseWnd();
         }
         // 关闭还是直接退出呢？
@@ -161,7 +162,7 @@ namespace ZalsaBex
         {
             if (mRunMode == RUNMODE.AskforUpdate && updateMode == UpdateMode.CHECKFORUPD)
             {
-                SendIPCLudpMsg((int)ToClientDataType.Check32Confirm);
+                CommonHelper.Instance.SendIPCLudpMsg((int)ToClientDataType.Check32Confirm);
 
                 if (_isExcuteCheck == true)
                 {
@@ -179,7 +180,7 @@ namespace ZalsaBex
         // 安装更新包
         private void NowCommand(object sender, RoutedEventArgs e)
         {
-            SendIPCLudpMsg((int)ToClientDataType.CompleteInstall);
+            CommonHelper.Instance.SendIPCLudpMsg((int)ToClientDataType.CompleteInstall);
             if (string.IsNullOrEmpty(path))
             {
                 Logger.Instance.Info(ClassName, "NowCommand()", "path is null");
@@ -296,7 +297,7 @@ namespace ZalsaBex
                         if (isShownDownLoad == false)
                         {
                             isShownDownLoad = true;
-                            SendIPCLudpMsg((int)ToClientDataType.UpdateDisplay);                            
+                            CommonHelper.Instance.SendIPCLudpMsg((int)ToClientDataType.UpdateDisplay);                            
                         }
 
                         updateMode = UpdateMode.DOWNLOADING;
@@ -350,7 +351,7 @@ namespace ZalsaBex
                         }
                         else
                         {
-                            SendIPCLudpMsg((int)ToClientDataType.CompleteDisplay);
+                            CommonHelper.Instance.SendIPCLudpMsg((int)ToClientDataType.CompleteDisplay);
                             if (curLang.ToLower().Equals("en-us"))
                             {
                                 this.updateClose.Content = "Cancel";
@@ -405,7 +406,7 @@ namespace ZalsaBex
                         }
                         if (mRunMode == RUNMODE.AutoUpdate)
                         {
-                            SendIPCLudpMsg((int)ToClientDataType.UpdateToastDisplay);
+                            CommonHelper.Instance.SendIPCLudpMsg((int)ToClientDataType.UpdateToastDisplay);
                             // 显示安装完成提示框
                             CustomToastWindow toastWindow = new CustomToastWindow();
                             toastWindow.ShowMessage("安装完成！");
@@ -732,83 +733,11 @@ namespace ZalsaBex
             }
         }
 
-        // 发送消息给AMM
-        public static void SendIPCMsg(string msg)
-        {
-            try
-            {
-                using (NamedPipeClientStream stream = new NamedPipeClientStream("__zalsabex_object__"))
-                {
-                    stream.Connect(200);
-                    byte[] data = System.Text.Encoding.UTF8.GetBytes(msg);
-                    if (stream.CanWrite)
-                    {
-                        stream.Write(data, 0, data.Length);
-                        stream.Flush();
-                        stream.Close();
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                Logger.Instance.Error(ClassName, "SendIPCMsg", ex.Message);
-            }
-        }
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            SendIPCLudpMsg((int)ToClientDataType.Check32Display);
+            CommonHelper.Instance.SendIPCLudpMsg((int)ToClientDataType.Check32Display);
         }
 
-        public void SendIPCLudpMsg(int dataType)
-        {
-            string jsonSendData = string.Empty;
-            switch (dataType)
-            {
-                case (int)ToClientDataType.AutoUpdate:
-                    jsonSendData = "AutoUpdate";
-                    break;
-
-                case (int)ToClientDataType.UpdateToastDisplay:
-                    jsonSendData = "UpdateToastDisplay"; 
-                    break;
-
-                case (int)ToClientDataType.Check32Display:
-                    jsonSendData = "Check32Display"; 
-                    break;
-
-                case (int)ToClientDataType.Check32Confirm:
-                    jsonSendData = "Check32Confirm"; 
-                    break;
-
-                case (int)ToClientDataType.Check32Close:
-                    jsonSendData = "Check32Close"; 
-                    break;
-
-                case (int)ToClientDataType.UpdateDisplay:
-                    jsonSendData = "UpdateDisplay"; 
-                    break;
-
-                case (int)ToClientDataType.UpdateClose:
-                    jsonSendData = "UpdateClose";
-                    break;
-
-                case (int)ToClientDataType.CompleteDisplay:
-                    jsonSendData = "CompleteDisplay"; 
-                    break;
-
-                case (int)ToClientDataType.CompleteInstall:
-                    jsonSendData = "CompleteInstall"; 
-                    break;
-
-                case (int)ToClientDataType.CompleteCancle:
-                    jsonSendData = "CompleteCancle"; 
-                    break;
-
-                default:
-                    break;                                            
-            }
-            SendIPCMsg(jsonSendData);            
-        }
         private void CheckBox_Click(object sender, RoutedEventArgs e)
         {
         }

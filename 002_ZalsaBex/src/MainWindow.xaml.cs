@@ -625,11 +625,14 @@ namespace ZalsaBex
                 string arguments = UpdateCore.Instance.GetInstallArguments();
                 if (string.IsNullOrEmpty(arguments))
                 {
-                    arguments = @"/ VERYSILENT / NORESTART";
+                    arguments = @"/VERYSILENT /NORESTART";
                 }
                 ProcessStartInfo pInfo = new ProcessStartInfo();
                 pInfo.FileName = packageFile;
                 pInfo.Arguments = arguments;
+                // The shell starts the installer, as .NET Framework did by default, so Windows can
+                // ask for the elevation it needs.
+                pInfo.UseShellExecute = true;
 
                 Process proc = new Process()
                 {
@@ -736,10 +739,6 @@ namespace ZalsaBex
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             CommonHelper.Instance.SendIPCLudpMsg((int)ToClientDataType.Check32Display);
-        }
-
-        private void CheckBox_Click(object sender, RoutedEventArgs e)
-        {
         }
 
         private void PromptLater_Unchecked(object sender, RoutedEventArgs e)

@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.IO.Pipes;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using ZalsaBex.Entity;
+using ZalsaBex.Utils;
+
+namespace EvritraVoice.Tests
+{
+    /// <summary>
+    /// Part 002: the status messages ZalsaBex's UpdateCore builds for its window from a feed on
+    /// 127.0.0.1, and the window events it reports to the client over the named pipe. The window
+    /// itself is WPF and is not touched.
+    /// </summary>
+    public class ZalsaBexTests
+    {
+        private const string Feed =
+            "<updates><quatavik><version>3.3.53.10031</version>" +
+            "<url>http://127.0.0.1/dtsw/test/QUATAVIK/VoiceAssistantSetup.exe</url>" +
+            "<updateContent lang=\"zh-CN\">\n  <item>修复A</item>\n  <item>新增B</item>\n</updateContent>" +
+            "<updateContent lang=\"en-US\"><item>Fix A</item><item>Add B</item></updateContent>" +
+            "</quatavik></updates>";
+
+        [Fact]
+        public void Check_NewerVersionAsks_SameVersionIsLatest_NoFeedIsNotFound()
+        {
+            var listener = new HttpListener();
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var url = $"http://127.0.0.1:{((IPEndPoint) probe.LocalEndpoint).Port}/";
+            probe.Stop();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            Task.Run(() =>
+            {
+                while (listener.IsListening)
+                {
+                    try
+                    {
+                        var context = listener.GetContext();
+                        var found = context.Request.Url.AbsolutePath == "/dtsw/test/QUATAVIK/VoiceAssistant.xml";
+                        var body = Encoding.UTF8.GetBytes(found ? Feed : "");
+                        context.Response.StatusCode = found ? 200 : 404;
+                        context.Response.ContentLength64 = body.Length;
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+            });
+            try
+            {
+                // The test feed is the one the window's test flag selects.
+                var feedUrl = typeof(SeldeVia.Common.UpdateCore).GetField("_testUpdateInfoUrl", BindingFlags.Instance | BindingFlags.NonPublic);
+                feedUrl.SetValue(SeldeVia.Common.UpdateCore.Instance, url + "dtsw/test/QUATAVIK/VoiceAssistant.xml");
+
+                var newer = Check("3.3.9.20000");
+                Assert.Equal("CHECKFORVERSONINFO", (string) newer["status"]);
+                Assert.Equal("3.3.53.10031", (string) newer["version"]);
+                Assert.Equal("修复A|新增B", (string) newer["updateContents_Zh"]);
+                Assert.Equal("Fix A|Add B", (string) newer["updateContents_En"]);
+                foreach (var key in new[] { "path", "errcode", "downloaded", "total" })
+                {
+                    Assert.Equal("", (string) newer[key]);
+                }
+
+                var latest = Check("3.3.53.10031");
+                Assert.Equal("NOUPDATESVERSION", (string) latest["status"]);
+                Assert.Equal("", (string) latest["errcode"]);
+
+                feedUrl.SetValue(SeldeVia.Common.UpdateCore.Instance, url + "missing.xml");
+                var notFound = Check("3.3.9.20000");
+                Assert.Equal("UPDATESVERSIONERR", (string) notFound["status"]);
+                Assert.Equal("1004", (string) notFound["errcode"]);
+            }
+            finally
+            {
+                listener.Close();
+            }
+        }
+
+        [Fact]
+        public async Task UiEvent_ReachesPipeServerAsItsName_NoServerIsLeftAlone()
+        {
+            using (var server = new NamedPipeServerStream("__zalsabex_object__", PipeDirection.In))
+            {
+                var connected = server.WaitForConnectionAsync();
+                CommonHelper.Instance.SendIPCLudpMsg((int) ToClientDataType.Check32Confirm);
+                await connected;
+                using (var reader = new StreamReader(server, Encoding.UTF8))
+                {
+                    Assert.Equal("Check32Confirm", reader.ReadToEnd());
+                }
+            }
+
+            // With no client listening the window goes on: the send gives up after its 200 ms.
+            CommonHelper.Instance.SendIPCMsg("ok");
+        }
+
+        private static JObject Check(string installedVersion)
+        {
+            var message = (string) typeof(UpdateCore).GetMethod("CheckStatus", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(UpdateCore.Instance, new object[] { true, installedVersion });
+            return JObject.Parse(message);
+        }
+    }
+}

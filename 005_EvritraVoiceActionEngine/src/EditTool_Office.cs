@@ -625,7 +625,7 @@ namespace Evritra.Voice.ActionEngine
 
                 // Pens and highlighters are combined colour-and-tool controls. They need a colour
                 // check and are selected through SelectElementAndEnsureDrawButton.
-                if (requestedTool.Type is EditTool_Common.ToolType.Highlighter or EditTool_Common.ToolType.Pen_Style1 or EditTool_Common.ToolType.Pen_Style2)
+                if (requestedTool.Type is EditTool_Common.ToolType.Highlighter or EditTool_Common.ToolType.Pen or EditTool_Common.ToolType.Pencil)
                 {
                     // A different colour is never selected directly. It is remembered only if it
                     // equals one of the requested colour's alternates, and the search then
@@ -663,7 +663,7 @@ namespace Evritra.Voice.ActionEngine
 
 
                 // at this point we found a matching tool with that request, but it is not
-                // a Highlighter/Pen(_Styles), so it wasn't a combo element
+                // a Highlighter/Pen/Pencil, so it wasn't a combo element
 
                 // Select the item
                 IUIAutomationInvokePattern tool_invoke_pattern = (IUIAutomationInvokePattern)   element.GetCurrentPattern(UIA_PatternIds.UIA_InvokePatternId);

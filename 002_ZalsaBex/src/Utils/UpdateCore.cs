@@ -100,15 +100,20 @@ namespace ZalsaBex.Utils
             _runMode = mode;
             Task.Run(() =>
             {
+                string message;
                 try
                 {
-                    SendToWindow(CheckStatus(isTest, CommonHelper.Instance.GetAppBuildVersion()));
-                    DownloadIfWanted();
+                    message = CheckStatus(isTest, CommonHelper.Instance.GetAppBuildVersion());
                 }
                 catch (Exception ex)
                 {
+                    // A check that fails, such as on a feed version that is no version number,
+                    // found no usable update file either.
                     Logger.Instance.Error(ClassName, nameof(CheckForUpdates), ex);
+                    message = StatusMessage("UPDATESVERSIONERR", null, errcode: ERR_Update_File_Not_Found);
                 }
+                SendToWindow(message);
+                DownloadIfWanted();
             });
             Logger.Instance.Info(ClassName, nameof(CheckForUpdates), "End");
         }

@@ -8,7 +8,6 @@ namespace Evritra.Voice.LeHomePresenter.Template
     using System.ComponentModel;
     using Evritra.Voice.DataModels.UI;
     using Evritra.Voice.Common;
-    using Evritra.Voice.VoiceViewModel.Response;
     using static Lib.ViewLib;
     using UIHelper = Lib.ViewLib;
 

@@ -7,9 +7,12 @@ using Evritra.Voice.AIMeetingManager.Views.EasyTranslator;
 using Evritra.Voice.AIMeetingManager.Views.NoteEditor;
 using Evritra.Voice.AIMeetingManager.Views.Translator;
 using Evritra.Voice.Common;
+using Evritra.Voice.LeHomePresenter;
 using Evritra.Voice.VoiceClientModule;
 using Evritra.Voice.VoiceViewModel;
 using Evritra.Voice.VoiceViewModel.Model;
+using LeHomeEventArgs = Evritra.Voice.LeHomePresenter.DataModels.MainWindowEventArgs;
+using LeHomeEventType = Evritra.Voice.LeHomePresenter.DataModels.MainWindowEventType;
 
 namespace Evritra.Voice.AIMeetingManager
 {
@@ -45,6 +48,8 @@ namespace Evritra.Voice.AIMeetingManager
             }
 
             VoiceClientModuleController.Instance.Initial(Dispatcher);
+            LeHomeManager.Instance.MainWindowEvent += OnLeHomeMainWindowEvent;
+            LeHomeManager.Instance.Start();
 
             MainWindow = new MainWindow();
             ThemeManager.LoadThemeResources();
@@ -97,6 +102,17 @@ namespace Evritra.Voice.AIMeetingManager
                 }
                 Shutdown();
             });
+        }
+
+        /// <summary>
+        /// The card presenter's close request ends the client the same way.
+        /// </summary>
+        private void OnLeHomeMainWindowEvent(object sender, LeHomeEventArgs e)
+        {
+            if (e.Type == LeHomeEventType.CloseClient)
+            {
+                ViewModelManager.Instance.ExitApplication();
+            }
         }
 
         #endregion

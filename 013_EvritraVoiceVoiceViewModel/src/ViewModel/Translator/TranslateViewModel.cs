@@ -5,6 +5,9 @@ using Evritra.Voice.VoiceViewModel.Model;
 using Evritra.Voice.VoiceViewModel.Model.Translator;
 using Evritra.Voice.VoiceViewModel.TranscribeMain;
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -19,10 +22,12 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.Translator
     {
         private const string ClassName = "TranslateViewModel";
         private readonly TranslateConfigLocal _configInstance;
+        private List<TranslateLanguagePair> _availableLanguagePairs = new List<TranslateLanguagePair>();
 
         public TranslateViewModel()
         {
             _configInstance = CreateConfig();
+            _configInstance.PropertyChanged += OnConfigPropertyChanged;
             VoiceInputChangeCommand = new DelegateCommand(OnVoiceInputChange, (object p) => true);
         }
 
@@ -51,6 +56,39 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.Translator
 
         public event Action<TranslateDisplayMode> ScrollToEndEvent;
 
+        /// <summary>
+        /// The language pairs the window's selector offers, built from the service's translations
+        /// and the supported language lists.
+        /// </summary>
+        public List<TranslateLanguagePair> AvailableLanguagePairs
+        {
+            get { return _availableLanguagePairs; }
+        }
+
+        public bool AreLanguagesReady
+        {
+            get { return _availableLanguagePairs.Count > 0; }
+        }
+
+        /// <summary>
+        /// The pair of the configured source and target languages; choosing one sets both.
+        /// </summary>
+        public TranslateLanguagePair CurrentLanguagePair
+        {
+            get
+            {
+                return _availableLanguagePairs.FirstOrDefault(p => p.Source.ID == _configInstance.CurrentSourceLanguage?.ID && p.Target.ID == _configInstance.CurrentTargetLanguage?.ID);
+            }
+            set
+            {
+                if (value != null)
+                {
+                    _configInstance.CurrentSourceLanguage = value.Source;
+                    _configInstance.CurrentTargetLanguage = value.Target;
+                }
+            }
+        }
+
         protected virtual TranslateConfigLocal CreateConfig()
         {
             return new TranslateConfigLocal();
@@ -71,6 +109,21 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.Translator
         private void OnLanguageCapabilityChanged(object sender, LanguagesConfigData e)
         {
             _configInstance.SetSupportedLanguageList();
+        }
+
+        private void OnConfigPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "SupportedSourceLanguages" || e.PropertyName == "SupportedTargetLanguages")
+            {
+                _availableLanguagePairs = TranslateLanguagePair.FromServices(SpeechServiceManager.Instance.LanguageCapabilityInfo?.TransServices, _configInstance.SupportedSourceLanguages, _configInstance.SupportedTargetLanguages);
+                OnPropertyChanged("AvailableLanguagePairs");
+                OnPropertyChanged("AreLanguagesReady");
+                OnPropertyChanged("CurrentLanguagePair");
+            }
+            else if (e.PropertyName == "CurrentSourceLanguage" || e.PropertyName == "CurrentTargetLanguage")
+            {
+                OnPropertyChanged("CurrentLanguagePair");
+            }
         }
 
         /// <summary>

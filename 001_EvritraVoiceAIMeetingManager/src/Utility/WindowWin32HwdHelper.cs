@@ -8,6 +8,8 @@ namespace Evritra.Voice.AIMeetingManager.Utility
     /// </summary>
     public static class WindowWin32HwdHelper
     {
+        private const string ClassName = "WindowWin32HwdHelper";
+
         /// <summary>
         /// Stops Windows from maximizing the window when it is dragged to the top edge of the
         /// screen. Windows snaps only windows with a maximize box, so the box is taken off the
@@ -15,7 +17,9 @@ namespace Evritra.Voice.AIMeetingManager.Utility
         /// </summary>
         public static void DisableAutoTopMaximize(Window window)
         {
+            Logger.Instance.Info(ClassName, "DisableAutoTopMaximize", "Begin");
             WindowHelper.DisableMaximize(window);
+            Logger.Instance.Info(ClassName, "DisableAutoTopMaximize", "End");
         }
     }
 }

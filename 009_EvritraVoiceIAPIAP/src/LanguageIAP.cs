@@ -8,6 +8,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using Windows.Services.Store;
+using WinRT;
 using Evritra.Voice.Common;
 
 namespace Evritra.Voice.IAP.IAP
@@ -21,7 +22,7 @@ namespace Evritra.Voice.IAP.IAP
         public LanguageIAP(string region)
         {
             _storeContext = StoreContext.GetDefault();
-            _initWindow = (IInitializeWithWindow)(object)_storeContext;
+            _initWindow = _storeContext.As<IInitializeWithWindow>();
             _initWindow.Initialize(Process.GetCurrentProcess().MainWindowHandle);
             _purchaseRegion = region;
         }
@@ -178,7 +179,7 @@ namespace Evritra.Voice.IAP.IAP
                             // charge reply only when that reply could not be parsed.
                             if (result == null || result.Status != StoreConsumableStatus.Succeeded)
                             {
-                                Logger.Instance.Info("LanguageIAP", "ChargePurchasedAddon", $"ReportConsumableFulfillmentAsync Error {result.ExtendedError}");
+                                Logger.Instance.Info("LanguageIAP", "ChargePurchasedAddon", $"ReportConsumableFulfillmentAsync Error {result?.ExtendedError}");
                                 return new Tuple<bool, string>(false, "");
                             }
                             Logger.Instance.Info("LanguageIAP", "ChargePurchasedAddon", $"ReportConsumableFulfillmentAsync return {result.Status}");

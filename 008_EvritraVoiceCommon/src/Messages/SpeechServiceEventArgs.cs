@@ -65,7 +65,11 @@ namespace Evritra.Voice.Common
         BOTH = Both,
     }
 
-    public class ServiceTranslationEventArgs : EventArgs
+    /// <summary>
+    /// What the speech service reports of one feature: the event, the feature's status and, for
+    /// results, the recognized sentence.
+    /// </summary>
+    public class ServiceSpeechEventArgs : EventArgs
     {
         public SpeechServiceEventType Type { get; set; }
         public SpeechServiceStatus Status { get; set; }
@@ -81,50 +85,24 @@ namespace Evritra.Voice.Common
         public string TargetText { get; set; }
         public string SourceLang { get; set; }
         public string TargetLang { get; set; }
+        public ServiceMessage Data { get; set; }
+    }
+
+    public class ServiceTranslationEventArgs : ServiceSpeechEventArgs
+    {
         public DateTime? CurrentTime { get; set; }
         public TimeSpan? CurrentOffset { get; set; }
         public string SpeakerId { get; set; }
         public string DislodId { get; set; }
-        public ServiceMessage Data { get; set; }
     }
 
-    public class ServiceSubtitleEventArgs : EventArgs
+    public class ServiceSubtitleEventArgs : ServiceSpeechEventArgs
     {
-        public SpeechServiceEventType Type { get; set; }
-        public SpeechServiceStatus Status { get; set; }
-        public string ErrorMsg { get; set; }
-        public string ErrorCode { get; set; }
-        public int BalValue { get; set; }
-        public int SoundIntensity { get; set; }
-        public string SentenceId { get; set; }
-        public string SequenceID { get; set; }
-        public bool IsNewSentence { get; set; }
-        public bool IsEnd { get; set; }
-        public string SourceText { get; set; }
-        public string TargetText { get; set; }
-        public string SourceLang { get; set; }
-        public string TargetLang { get; set; }
         public DateTime? CurrentTime { get; set; }
         public TimeSpan? CurrentOffset { get; set; }
-        public ServiceMessage Data { get; set; }
     }
 
-    public class ServiceVoiceinputEventArgs : EventArgs
+    public class ServiceVoiceinputEventArgs : ServiceSpeechEventArgs
     {
-        public SpeechServiceEventType Type { get; set; }
-        public SpeechServiceStatus Status { get; set; }
-        public string ErrorMsg { get; set; }
-        public string ErrorCode { get; set; }
-        public int BalValue { get; set; }
-        public int SoundIntensity { get; set; }
-        public string SentenceId { get; set; }
-        public string SequenceID { get; set; }
-        public bool IsNewSentence { get; set; }
-        public bool IsEnd { get; set; }
-        public string SourceText { get; set; }
-        public string TargetText { get; set; }
-        public string SourceLang { get; set; }
-        public string TargetLang { get; set; }
-        public ServiceMessage Data { get; set; }
     }
 }

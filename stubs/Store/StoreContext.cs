@@ -84,7 +84,6 @@ namespace Windows.Services.Store
     public class StoreProductResult
     {
         public StoreProduct Product { get; set; }
-        public Exception ExtendedError { get; set; }
     }
 
     public class StorePurchaseResult
@@ -97,7 +96,6 @@ namespace Windows.Services.Store
     {
         public StoreConsumableStatus Status { get; set; }
         public uint BalanceRemaining { get; set; }
-        public Guid TrackingId { get; set; }
         public Exception ExtendedError { get; set; }
     }
 
@@ -117,16 +115,16 @@ namespace Windows.Services.Store
         private string _collectionsId = "";
         private readonly Dictionary<string, uint> _balances = new Dictionary<string, uint>();
 
-        public IntPtr OwnerWindow { get; private set; }
-
         public static StoreContext GetDefault()
         {
             return new StoreContext();
         }
 
+        /// <summary>
+        /// No purchase dialog is shown here, so there is nothing to give the owner window to.
+        /// </summary>
         public void Initialize(IntPtr hwnd)
         {
-            OwnerWindow = hwnd;
         }
 
         #region Test calls
@@ -195,7 +193,7 @@ namespace Windows.Services.Store
         public Task<StoreConsumableResult> ReportConsumableFulfillmentAsync(string productStoreId, uint quantity, Guid trackingId)
         {
             uint balance = Balance(productStoreId);
-            var result = new StoreConsumableResult { TrackingId = trackingId, Status = StoreConsumableStatus.InsufficentQuantity, BalanceRemaining = balance };
+            var result = new StoreConsumableResult { Status = StoreConsumableStatus.InsufficentQuantity, BalanceRemaining = balance };
             if (quantity > 0 && quantity <= balance)
             {
                 _balances[productStoreId] = balance - quantity;

@@ -151,12 +151,6 @@ namespace Microsoft.Office.Interop.PowerPoint
             ComEventsHelper.Combine(application, iid, dispId, handler);
         }
 
-        public static void Remove(Application application, string eventName, Delegate handler)
-        {
-            (Guid iid, int dispId) = FindEvent(application, eventName);
-            ComEventsHelper.Remove(application, iid, dispId, handler);
-        }
-
         private static (Guid, int) FindEvent(object application, string eventName)
         {
             ((ITypeInfoSource)application).GetTypeInfo(0, 0, out ITypeInfo typeInfo);

@@ -12,10 +12,7 @@ namespace Evritra.Voice.ActionEngine
     /// </summary>
     internal enum ShowCommands
     {
-        SW_HIDE = 0,
         SW_NORMAL = 1,
-        SW_SHOWMINIMIZED = 2,
-        SW_SHOWMAXIMIZED = 3,
     }
 
     /// <summary>

@@ -18,11 +18,8 @@ namespace Evritra.Voice.Addin
         /// </summary>
         public event Action<bool> InitialedEvent;
 
-        public string ThemeName { get; private set; }
-
         public void Initial(string themeName)
         {
-            ThemeName = themeName;
             InitialedEvent?.Invoke(false);
         }
 

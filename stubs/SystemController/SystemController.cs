@@ -1,6 +1,6 @@
 // Stand-in for the system controller of the voice client (Evritra.Voice.SystemController), which
-// is not in the repository: the state pushed to the voice service is kept here, and the VoIP hot
-// keys are only marked as started or stopped (no Win32 hot key is registered).
+// is not in the repository: the client's enabled state is not passed on, and no Win32 hot key is
+// registered, so starting or stopping the VoIP hot keys always succeeds.
 namespace Evritra.Voice.SystemController
 {
     public class ServerMessageController
@@ -12,11 +12,8 @@ namespace Evritra.Voice.SystemController
             get { return _sInstance; }
         }
 
-        public bool IsWELVOROEnabled { get; private set; }
-
         public void UpdateWELVOROEnable(bool isEnabled)
         {
-            IsWELVOROEnabled = isEnabled;
         }
     }
 
@@ -29,17 +26,13 @@ namespace Evritra.Voice.SystemController
             get { return _sInstance; }
         }
 
-        public bool IsVoIPStarted { get; private set; }
-
         public bool StartVoIP()
         {
-            IsVoIPStarted = true;
             return true;
         }
 
         public bool StopVoIP()
         {
-            IsVoIPStarted = false;
             return true;
         }
     }

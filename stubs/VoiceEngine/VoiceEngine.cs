@@ -50,17 +50,13 @@ namespace Evritra.Voice.VoiceEngine
 
         public event EventHandler<EngineEventArgs> EngineEvent;
 
-        public bool IsInitialized { get; private set; }
-
         public void Initial(bool enabled, string language, string endpoint)
         {
             Logger.Instance.Info("VoiceEngineController", "Initial", "enabled={0}, language={1}, endpoint={2}; no engine to connect", enabled, language, endpoint);
-            IsInitialized = enabled;
         }
 
         public void Unintial()
         {
-            IsInitialized = false;
         }
 
         public void HandleEvritraIDChangedEvent(EvritraIDData data, string command)

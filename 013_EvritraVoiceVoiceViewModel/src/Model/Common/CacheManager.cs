@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using Evritra.Voice.VoiceViewModel.Model.Translator;
 
 namespace Evritra.Voice.VoiceViewModel.Model.Common
@@ -25,17 +24,12 @@ namespace Evritra.Voice.VoiceViewModel.Model.Common
             get { return _cachedItems; }
         }
 
+        /// <summary>
+        /// A sentence is closed once, so it is added once.
+        /// </summary>
         public void Add(TranslateItem item)
         {
-            if (!_cachedItems.Any(c => c.Item.SentenceId == item.SentenceId))
-            {
-                _cachedItems.Add(new CachedItem { Item = item });
-            }
-        }
-
-        public void Clear()
-        {
-            _cachedItems.Clear();
+            _cachedItems.Add(new CachedItem { Item = item });
         }
     }
 }

@@ -6,6 +6,7 @@ using Evritra.Voice.VoiceViewModel.Model.Translator;
 using Evritra.Voice.VoiceViewModel.TranscribeMain;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
@@ -21,12 +22,11 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.Translator
     public class TranslateViewModel : TranscribeMainViewModel
     {
         private const string ClassName = "TranslateViewModel";
-        private readonly TranslateConfigLocal _configInstance;
+        private readonly TranslateConfigLocal _configInstance = new TranslateConfigLocal();
         private List<TranslateLanguagePair> _availableLanguagePairs = new List<TranslateLanguagePair>();
 
         public TranslateViewModel()
         {
-            _configInstance = CreateConfig();
             _configInstance.PropertyChanged += OnConfigPropertyChanged;
             VoiceInputChangeCommand = new DelegateCommand(OnVoiceInputChange, (object p) => true);
         }
@@ -44,7 +44,7 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.Translator
         /// <summary>
         /// The items shown in the window and the sentence being spoken.
         /// </summary>
-        public System.Collections.ObjectModel.ObservableCollection<TranslateItem> TalkGroupList
+        public ObservableCollection<TranslateItem> TalkGroupList
         {
             get { return TranscribeDataItems; }
         }
@@ -87,11 +87,6 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.Translator
                     _configInstance.CurrentTargetLanguage = value.Target;
                 }
             }
-        }
-
-        protected virtual TranslateConfigLocal CreateConfig()
-        {
-            return new TranslateConfigLocal();
         }
 
         /// <summary>

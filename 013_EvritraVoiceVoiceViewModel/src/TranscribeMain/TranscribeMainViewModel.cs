@@ -156,9 +156,10 @@ namespace Evritra.Voice.VoiceViewModel.TranscribeMain
             var item = TranscribeDataItems.FirstOrDefault(i => i.SentenceId == translateItem.SentenceId);
             if (item == null)
             {
+                LanguageInfo languages = GetLanguageInfo();
                 translateItem.Id = translateItem.SentenceId;
-                translateItem.SourceLanguage = GetLanguageInfo().FromLanguage;
-                translateItem.TargetLanguage = GetLanguageInfo().ToLanguage;
+                translateItem.SourceLanguage = languages.FromLanguage;
+                translateItem.TargetLanguage = languages.ToLanguage;
                 AddItemToList(translateItem);
                 if (!TranscribeDataItems.Contains(translateItem))
                 {

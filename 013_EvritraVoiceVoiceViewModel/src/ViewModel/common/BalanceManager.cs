@@ -6,8 +6,8 @@ using System.Collections.Generic;
 namespace Evritra.Voice.VoiceViewModel.ViewModel.common
 {
     /// <summary>
-    /// The account balance the translation features draw on, and the way to buy more. Until an
-    /// account reply is set, the balance is empty (nothing paid).
+    /// The account balance the translation features draw on, and the way to buy more. No account
+    /// reply is read, so the balance stays empty (nothing paid).
     /// </summary>
     public class BalanceManager
     {
@@ -24,7 +24,7 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.common
             CurrentAccount = new BalanceServiceInfo { BalInfos = new List<BalInformation>() };
         }
 
-        public BalanceServiceInfo CurrentAccount { get; set; }
+        public BalanceServiceInfo CurrentAccount { get; private set; }
 
         /// <summary>
         /// Tells the user the balance is used up and offers the purchase; fromView is the mode the

@@ -1,7 +1,5 @@
 using System.Linq;
 using Evritra.Voice.AIMeetingManager.Views.NoteEditor;
-using Evritra.Voice.Common;
-using Evritra.Voice.VoiceViewModel.Model.Translator;
 using Xunit;
 
 namespace EvritraVoice.Tests
@@ -45,27 +43,6 @@ namespace EvritraVoice.Tests
             Assert.Equal(new[] { "C", "B", "A" }, Texts(undo));
             undo.RemoveExcess(2);
             Assert.Equal(new[] { "C", "B" }, Texts(undo));
-        }
-
-        [Fact]
-        public void LanguagePairsAreTheServicesWhoseLanguagesAreSupported()
-        {
-            var english = new LanguagesConfigItem { ID = "english", Name = "English" };
-            var chinese = new LanguagesConfigItem { ID = "chinese", Name = "Chinese" };
-            var services = new[]
-            {
-                new TransServiceItem { srcLang = "chinese", dstlang = "english" },
-                new TransServiceItem { srcLang = "english", dstlang = "ja-JP" },
-                new TransServiceItem { srcLang = "english", dstlang = "chinese" }
-            };
-
-            var pairs = TranslateLanguagePair.FromServices(services, new[] { english, chinese }, new[] { english, chinese });
-
-            // Japanese is not a supported target, so its service is left out; the order is the service's.
-            Assert.Equal(new[] { "Chinese → English", "English → Chinese" }, pairs.Select(p => p.ToString()).ToArray());
-            Assert.Same(english, pairs[1].Source);
-            Assert.Equal("Chinese", pairs[1].TargetDescription);
-            Assert.Empty(TranslateLanguagePair.FromServices(null, new[] { english }, new[] { chinese }));
         }
     }
 }

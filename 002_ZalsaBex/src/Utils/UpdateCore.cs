@@ -109,7 +109,7 @@ namespace ZalsaBex.Utils
                 {
                     // A check that fails, such as on a feed version that is no version number,
                     // found no usable update file either.
-                    Logger.Instance.Error(ClassName, nameof(CheckForUpdates), ex);
+                    Logger.Instance.Error(ClassName, nameof(CheckForUpdates), "Failed for {0}", ex.Message);
                     message = StatusMessage("UPDATESVERSIONERR", null, errcode: ERR_Update_File_Not_Found);
                 }
                 SendToWindow(message);

@@ -23,7 +23,6 @@ namespace Evritra.Voice.Common
         private static NotificationClientImplementation _notificationClient;
         private static MMDevice _loopbackDevice;
         private static MMDevice _captureDevice;
-        private static string _defaultSpeakerId;
         private static string _defaultMicId;
 
         private static MMDeviceEnumerator Enumerator
@@ -120,11 +119,7 @@ namespace Evritra.Voice.Common
         public static void DefaultDeviceChangeHandleProc(string deviceId, string role)
         {
             Logger.Instance.Info(ClassName, "DefaultDeviceChangeHandleProc", "role={0}, id={1}", role, deviceId);
-            if (role == "default_speakerdevice")
-            {
-                _defaultSpeakerId = deviceId;
-            }
-            else if (role == "default_micdevice")
+            if (role == "default_micdevice")
             {
                 _defaultMicId = deviceId;
             }
@@ -179,7 +174,6 @@ namespace Evritra.Voice.Common
                     if (Enumerator.HasDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia))
                     {
                         _loopbackDevice = Enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia);
-                        _defaultSpeakerId = _loopbackDevice.ID;
                         _loopbackDevice.AudioSessionManager.OnSessionCreated += OnSessionCreated;
                     }
                 }

@@ -7,7 +7,6 @@ namespace Evritra.Voice.Message
 {
     public enum ChannelState
     {
-        Stopped,
         Started,
     }
 
@@ -20,11 +19,14 @@ namespace Evritra.Voice.Message
             get { return _sInstance; }
         }
 
-        public ChannelState State { get; private set; } = ChannelState.Started;
+        public ChannelState State
+        {
+            get { return ChannelState.Started; }
+        }
 
         public bool SendMessage(string message, MessageCallback callback, bool isSync)
         {
-            return State == ChannelState.Started;
+            return true;
         }
     }
 }

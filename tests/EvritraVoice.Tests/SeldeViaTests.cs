@@ -124,7 +124,11 @@ namespace EvritraVoice.Tests
                 .Invoke(UpdateCore.Instance, args);
         }
 
-        private sealed class LocalServer : IDisposable
+        /// <summary>
+        /// An HttpListener on 127.0.0.1 that hands each request to handle; ZalsaBex's tests serve
+        /// their feed through it too.
+        /// </summary>
+        internal sealed class LocalServer : IDisposable
         {
             private readonly HttpListener _listener = new HttpListener();
 

@@ -1,8 +1,5 @@
-using System;
 using System.IO;
 using System.IO.Pipes;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
@@ -30,37 +27,15 @@ namespace EvritraVoice.Tests
         [Fact]
         public void Check_NewerVersionAsks_SameVersionIsLatest_NoFeedIsNotFound()
         {
-            var listener = new HttpListener();
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var url = $"http://127.0.0.1:{((IPEndPoint) probe.LocalEndpoint).Port}/";
-            probe.Stop();
-            listener.Prefixes.Add(url);
-            listener.Start();
-            Task.Run(() =>
+            using (var server = new SeldeViaTests.LocalServer(context =>
             {
-                while (listener.IsListening)
-                {
-                    try
-                    {
-                        var context = listener.GetContext();
-                        var found = context.Request.Url.AbsolutePath == "/dtsw/test/QUATAVIK/VoiceAssistant.xml";
-                        var body = Encoding.UTF8.GetBytes(found ? Feed : "");
-                        context.Response.StatusCode = found ? 200 : 404;
-                        context.Response.ContentLength64 = body.Length;
-                        context.Response.OutputStream.Write(body, 0, body.Length);
-                        context.Response.Close();
-                    }
-                    catch (Exception)
-                    {
-                    }
-                }
-            });
-            try
+                var found = context.Request.Url.AbsolutePath == "/dtsw/test/QUATAVIK/VoiceAssistant.xml";
+                SeldeViaTests.LocalServer.Send(context.Response, found ? 200 : 404, Encoding.UTF8.GetBytes(found ? Feed : ""));
+            }))
             {
                 // The test feed is the one the window's test flag selects.
                 var feedUrl = typeof(SeldeVia.Common.UpdateCore).GetField("_testUpdateInfoUrl", BindingFlags.Instance | BindingFlags.NonPublic);
-                feedUrl.SetValue(SeldeVia.Common.UpdateCore.Instance, url + "dtsw/test/QUATAVIK/VoiceAssistant.xml");
+                feedUrl.SetValue(SeldeVia.Common.UpdateCore.Instance, server.Url + "dtsw/test/QUATAVIK/VoiceAssistant.xml");
 
                 var newer = Check("3.3.9.20000");
                 Assert.Equal("CHECKFORVERSONINFO", (string) newer["status"]);
@@ -76,14 +51,10 @@ namespace EvritraVoice.Tests
                 Assert.Equal("NOUPDATESVERSION", (string) latest["status"]);
                 Assert.Equal("", (string) latest["errcode"]);
 
-                feedUrl.SetValue(SeldeVia.Common.UpdateCore.Instance, url + "missing.xml");
+                feedUrl.SetValue(SeldeVia.Common.UpdateCore.Instance, server.Url + "missing.xml");
                 var notFound = Check("3.3.9.20000");
                 Assert.Equal("UPDATESVERSIONERR", (string) notFound["status"]);
                 Assert.Equal("1004", (string) notFound["errcode"]);
-            }
-            finally
-            {
-                listener.Close();
             }
         }
 

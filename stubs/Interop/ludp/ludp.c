@@ -1,7 +1,7 @@
 /*
  * Stand-in for the native telemetry library ludp.dll, which can't be had. It exports the functions
- * that LudpWapper imports and keeps the tracker's state (initialised, tracking on or off), but
- * sends and stores no event: a tracked event is only accepted (0) or refused (-1) by that state.
+ * of it that LudpWapper calls and keeps whether the tracker is initialised, but sends and stores no
+ * event: a tracked event is only accepted (0) or refused (-1) by that state.
  * Strings come as UTF-16, as .NET passes them for CharSet.Unicode; a BOOL is 4 bytes.
  * ludp.targets builds it with gcc.
  */
@@ -14,18 +14,9 @@ typedef uint16_t wchar16;
 typedef int32_t BOOL;
 
 static BOOL initialized = 0;
-static BOOL enabled = 1;
 
 static int track(void)
 {
-    return initialized && enabled ? 0 : -1;
-}
-
-EXPORT int initialize(void *hWnd, const wchar16 *appToken, const wchar16 *appVersionName, uint32_t appVersionCode,
-                      const wchar16 *cacheDir, const wchar16 *channel, const wchar16 *proxyServer, BOOL customProxy,
-                      int logLevel, uint32_t cacheMaxSize)
-{
-    initialized = appToken != NULL;
     return initialized ? 0 : -1;
 }
 
@@ -41,47 +32,10 @@ EXPORT BOOL isTrackerInitialized(void)
     return initialized;
 }
 
-EXPORT int disableTrack(void)
-{
-    enabled = 0;
-    return 0;
-}
-
-EXPORT int enableTrack(void)
-{
-    enabled = 1;
-    return 0;
-}
-
 EXPORT int trackEvent2(const wchar16 *category, const wchar16 *action, const wchar16 *label, int value,
                        int pairCount, const void *pairs)
 {
     return category != NULL && action != NULL && (pairCount == 0 || pairs != NULL) ? track() : -1;
-}
-
-EXPORT int trackWindowOntop(const wchar16 *winName)
-{
-    return track();
-}
-
-EXPORT int trackWindowBackstage(const wchar16 *winName)
-{
-    return track();
-}
-
-EXPORT int trackUserAction(const wchar16 *userAction, const wchar16 *pageName)
-{
-    return track();
-}
-
-EXPORT int trackAppStart(void)
-{
-    return track();
-}
-
-EXPORT int trackAppStop(void)
-{
-    return track();
 }
 
 EXPORT int finish(BOOL sync)

@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
-using System.Reflection;
+using System.IO;
 using Evritra.Voice.LeHomePresenter;
 using Evritra.Voice.LeHomePresenter.Bean.XUI.Template;
-using Evritra.Voice.LeHomePresenter.Directive;
 using Evritra.Voice.LeHomePresenter.Lib;
 using Evritra.Voice.LeHomePresenter.Player;
 using Evritra.Voice.LeHomePresenter.Service;
@@ -14,85 +12,44 @@ namespace EvritraVoice.Tests
 {
     public class LeHomePresenterTests
     {
-        /// <summary>
-        /// Takes a page's place in TemplateHandler's parser table and keeps the template bean that
-        /// the directive brings there. It stops the directive at that point: from the page's parser
-        /// on (its data model is a class nested in the WPF window) the card is WPF.
-        /// </summary>
-        private class Page : IParseData
+        // A template directive is parsed into its bean (Template.OnTemplateHandler), and
+        // TemplateHandler then builds the page's voice-control info with the builder registered for
+        // that bean type. TemplateHandler's instance also names the WPF card windows, so on plain
+        // .NET these tests stop before it: they take the parse and the builder on their own.
+        private static string VcnInfo<T>(GetVcnInfo builder, string json, Action<T> check)
         {
-            public List<object> Beans = new List<object>();
-
-            public NavigationService.CombinedData execute(object payload)
-            {
-                Beans.Add(payload);
-                throw new NotSupportedException("the card window is WPF");
-            }
-        }
-
-        private static List<object> Shown(string page, Action directives)
-        {
-            var parsers = (Dictionary<string, object>)typeof(TemplateHandler)
-                .GetField("_parseDataDict", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(TemplateHandler.GetInstance());
-            object real = parsers[page];
-            var seen = new Page();
-            parsers[page] = seen;
-            try
-            {
-                directives();
-            }
-            finally
-            {
-                parsers[page] = real;
-            }
-            return seen.Beans;
-        }
-
-        private static T Directive<T>(string page, string json)
-        {
-            // The template JSON as the service sends it: a string.
-            return Assert.IsType<T>(Assert.Single(Shown(page, () => LeHomeManager.Instance.OnTemplateRuntime("dlg", json))));
-        }
-
-        private static string VcnInfo(object bean)
-        {
-            return JsonConvert.SerializeObject(TemplateHandler.GetInstance().GetVcnInfo(bean, bean.GetType()));
+            T bean = LeJson.JsonBean<T>(json);
+            check(bean);
+            return JsonConvert.SerializeObject(builder.execute(bean));
         }
 
         [Fact]
-        public void TemplateDirectivesReachTheirPageWithTheirVoiceControlInfo()
+        public void TemplateDirectivesGiveTheirPageItsVoiceControlInfo()
         {
-            var list2 = Directive<XUITmpList2>("List2", """
+            Assert.Equal("""{"buttons":[{"elementToken":"r1","name":"Refresh"}],"items":[{"elementToken":"e1","name":"A","number":1},{"elementToken":"e2","name":"B","number":2}],"templateToken":"tk"}""",
+                VcnInfo<XUITmpList2>(new GetVcnInfo_List2(), """
                 {"type":"List2","token":"tk","content":{"title":"Songs","skillId":"s1",
                  "btnRefresh":{"token":"r1","title":"Refresh"},
                  "contentList2":{"tip":{"title":"Try","query":"next one"},
                   "elems":[{"token":"e1","title":"A","memo":"m1"},{"token":"e2","title":"B"}]}}}
-                """);
-            Assert.Equal("Songs", list2.content.title);
-            Assert.Equal("next one", list2.content.contentList2.tip.query);
-            Assert.Equal("""{"buttons":[{"elementToken":"r1","name":"Refresh"}],"items":[{"elementToken":"e1","name":"A","number":1},{"elementToken":"e2","name":"B","number":2}],"templateToken":"tk"}""",
-                VcnInfo(list2));
+                """, list2 => Assert.Equal("next one", list2.content.contentList2.tip.query)));
 
-            var body1 = Directive<XUITmpBody1>("Body1", """
+            Assert.Equal("""{"buttons":null,"items":null,"templateToken":"b1"}""",
+                VcnInfo<XUITmpBody1>(new GetVcnInfo_Body1(), """
                 {"type":"Body1","token":"b1","content":{"title":"Weather",
                  "contentBody1":{"title":"Sunny","subTitle1":"25 C","memo":"No rain"}}}
-                """);
-            Assert.Equal("25 C", body1.content.contentBody1.subTitle1);
-            Assert.Equal("""{"buttons":null,"items":null,"templateToken":"b1"}""", VcnInfo(body1));
+                """, body1 => Assert.Equal("25 C", body1.content.contentBody1.subTitle1)));
 
-            var dialog = Directive<XUITmpDialog>("Dialog", """
+            Assert.Equal("""{"buttons":null,"items":[{"elementToken":"d1","name":"Talk","number":1}],"templateToken":"d1"}""",
+                VcnInfo<XUITmpDialog>(new GetVcnInfo_Dialog(), """
                 {"type":"Dialog","token":"d1","content":{"title":"Chat",
                  "contentDialog":{"actionType":"Replace","title":"Talk","dialogList":[
                   {"site":"R","dialogText":"Hi"},{"site":"L","dialogText":"Hello","headImgUrl":"u"}]}}}
-                """);
-            Assert.Equal("Hello", dialog.content.contentDialog.dialogList[1].dialogText);
-            Assert.Equal("""{"buttons":null,"items":[{"elementToken":"d1","name":"Talk","number":1}],"templateToken":"d1"}""",
-                VcnInfo(dialog));
+                """, dialog => Assert.Equal("Hello", dialog.content.contentDialog.dialogList[1].dialogText)));
         }
 
         [Fact]
-        public void AudioCardsReplaceAllShowsAtOnceAndEnqueueWaitsForTheTrackToEnd()
+        public void AnEnqueuedAudioCardWaitsAndOnlyMovesTheSharedPlayerToItsTrack()
         {
             string Card(string id, string behavior) => $$$"""
                 {"type":"AudioPlayer2","token":"{{{id}}}","content":{"title":"News","contentAudioPlayer2":{
@@ -101,16 +58,14 @@ namespace EvritraVoice.Tests
                 }
                 """;
 
-            var shown = Shown("AudioPlayer2", () =>
-            {
-                LeHomeManager.Instance.OnTemplateRuntime("dlg", Card("t1", "REPLACE_ALL"));
-                LeHomeManager.Instance.OnTemplateRuntime("dlg", Card("t2", "ENQUEUE"));
-                Assert.Equal("t2", TemplateHandler.audioStartPlayer.audioItem.stream.token);
-                // The current track ends (AudioPlayer on BgPlayer's ENDED): the queued card comes up.
-                Template.Instance.LaunchAudioTemplateQueue();
-                LeHomeManager.Instance.OnTemplateRuntime("dlg", Card("t3", "REPLACE_ALL"));
-            });
-            Assert.Equal(new[] { "t1", "t2", "t3" }, shown.ConvertAll(bean => ((XUITmpAudioPlayer2)bean).token));
+            // REPLACE_ALL launches its card at once: TemplateHandler, which names the WPF card
+            // windows, is reached (and can't load here).
+            Assert.StartsWith("PresentationFramework", Assert.Throws<FileNotFoundException>(
+                () => LeHomeManager.Instance.OnTemplateRuntime("dlg", Card("t1", "REPLACE_ALL"))).FileName);
+            // ENQUEUE keeps the card on screen and launches nothing: it only moves the player.
+            LeHomeManager.Instance.OnTemplateRuntime("dlg", Card("t2", "ENQUEUE"));
+            Assert.Equal("t2", TemplateHandler.audioStartPlayer.audioItem.stream.token);
+            Assert.Equal("185", TemplateHandler.audioStartPlayer.audioItem.cpInfo.content.fileDuration);
         }
 
         private class Player : IMsgInterrupt

@@ -40,6 +40,7 @@ namespace Evritra.Voice.LeHomePresenter.Service
 
         private Dictionary<string, object> _parseDataDict;
         private Dictionary<Type, string> _beanTypeToPageStr;
+        private Dictionary<string, Type> _pageStrToPageType;
         private Dictionary<Type, object> _getVcnInfo;
 
         /// <summary>
@@ -86,6 +87,17 @@ namespace Evritra.Voice.LeHomePresenter.Service
             _beanTypeToPageStr.Add(typeof(XUITmpDialog), "Dialog");
             _beanTypeToPageStr.Add(typeof(XUITmpAudioPlayer1), "AudioPlayer1");
             _beanTypeToPageStr.Add(typeof(XUITmpAudioPlayer2), "AudioPlayer2");
+
+            // Page names must also match what NavigationService expects for navigation.
+            _pageStrToPageType = new Dictionary<string, Type>();
+            _pageStrToPageType.Add("List2", typeof(List2));
+            _pageStrToPageType.Add("List3", typeof(List3));
+            _pageStrToPageType.Add("List5", typeof(List5));
+            _pageStrToPageType.Add("Body1", typeof(Body1));
+            _pageStrToPageType.Add("Web", typeof(Web));
+            _pageStrToPageType.Add("Dialog", typeof(Dialog));
+            _pageStrToPageType.Add("AudioPlayer1", typeof(AudioPlayer1));
+            _pageStrToPageType.Add("AudioPlayer2", typeof(AudioPlayer2));
         }
 
         /// <summary>

@@ -30,4 +30,9 @@ namespace Evritra.Voice.Common.LUDP
         public int LogLevel;
         public uint CacheMaxSize;
     }
+
+    /// <summary>
+    /// The native library's track-event callback, handed to trackEventWithCallback.
+    /// </summary>
+    public delegate void TRACKEVENT_CALLBACK(int result);
 }

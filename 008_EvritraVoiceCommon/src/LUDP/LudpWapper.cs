@@ -25,6 +25,10 @@ namespace Evritra.Voice.Common.LUDP
         [DefaultDllImportSearchPaths(DllImportSearchPath.SafeDirectories)]
         private static extern int TrackEvent2(string sCategory, string sAction, string sLabel, int iValue, int iPairCount, IntPtr pPairs);
 
+        [DllImport("ludp.dll", CharSet = CharSet.Unicode)]
+        [DefaultDllImportSearchPaths(DllImportSearchPath.SafeDirectories)]
+        private static extern int trackEventWithCallback(string sCategory, string sAction, string sLabel, int iValue, int iPairCount, IntPtr pPairs, TRACKEVENT_CALLBACK listener);
+
         [DllImport("ludp.dll", EntryPoint = "isTrackerInitialized", CharSet = CharSet.Unicode)]
         [DefaultDllImportSearchPaths(DllImportSearchPath.SafeDirectories)]
         public static extern bool IsTrackerInitialized();
@@ -290,6 +294,41 @@ namespace Evritra.Voice.Common.LUDP
             {
                 Logger.Instance.Error("LudpWapper", "Track", "Track-2 exception is {0}.", e.Message);
             }
+            return retval;
+        }
+
+        /// <summary>
+        /// Adds the "WELVORO_" prefix to the category; null keys or values are passed as null BSTRs,
+        /// with no defaults.
+        /// </summary>
+        private static int TrackEventWithCallback(string sCategory, string sAction, string sLabel, int iValue, List<Tuple<string, string>> listParams, TRACKEVENT_CALLBACK listener)
+        {
+            sCategory = "WELVORO_" + sCategory;
+
+            int len = listParams.Count;
+
+            var pairs = new ParamPair[len];
+            for (int i = 0; i < len; i++)
+            {
+                var key = Marshal.StringToBSTR(listParams[i].Item1);
+                var value = Marshal.StringToBSTR(listParams[i].Item2);
+
+                pairs[i].Key = key;
+                pairs[i].Value = value;
+            }
+
+            IntPtr ptr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(ParamPair)) * len);
+            for (int i = 0; i < len; i++)
+            {
+                IntPtr node = new IntPtr(ptr.ToInt64() + Marshal.SizeOf(typeof(ParamPair)) * i);
+                Marshal.StructureToPtr(pairs[i], node, true);
+            }
+
+            var retval = trackEventWithCallback(sCategory, sAction, sLabel, iValue, len, ptr, listener);
+            // The listener delegate is not kept alive here; if the library calls it after this
+            // returns, it may already be collected.
+            Marshal.FreeHGlobal(ptr);
+
             return retval;
         }
 

@@ -22,7 +22,6 @@ namespace Evritra.Voice.Common
         private const int SecurityImpersonation = 2;
         private const int TokenPrimary = 1;
         private const uint CREATE_UNICODE_ENVIRONMENT = 0x00000400;
-        private const uint INFINITE = 0xFFFFFFFF;
 
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         private struct STARTUPINFO
@@ -87,10 +86,6 @@ namespace Evritra.Voice.Common
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
         [DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
         private static extern bool CreateProcessAsUser(IntPtr token, string applicationName, StringBuilder commandLine, IntPtr processAttributes, IntPtr threadAttributes, bool inheritHandles, uint creationFlags, IntPtr environment, string currentDirectory, ref STARTUPINFO startupInfo, out PROCESS_INFORMATION processInformation);
-
-        [DllImport("kernel32.dll", SetLastError = true)]
-        [DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
-        private static extern uint WaitForSingleObject(IntPtr handle, uint milliseconds);
 
         [DllImport("kernel32.dll", SetLastError = true)]
         [DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
@@ -165,7 +160,8 @@ namespace Evritra.Voice.Common
         /// <summary>
         /// Starts appName in the session of the user at the console, from a service that runs as
         /// LocalSystem, on that user's desktop and with that user's environment. cmdLine (may be
-        /// null) follows the program name. With isWait the call returns when the program has ended.
+        /// null) follows the program name. The call returns once the program has started; its one
+        /// caller passes isWait false.
         /// </summary>
         public static bool LaunchAppInUser(string appName, string cmdLine, bool isWait)
         {
@@ -208,10 +204,6 @@ namespace Evritra.Voice.Common
                 if (!result)
                 {
                     Logger.Instance.Error(ClassName, "LaunchAppInUser", "CreateProcessAsUser failed, error={0}", Marshal.GetLastWin32Error());
-                }
-                else if (isWait)
-                {
-                    WaitForSingleObject(processInfo.hProcess, INFINITE);
                 }
             }
             catch (Exception ex)

@@ -34,13 +34,11 @@ namespace Evritra.Voice.Notification
         }
 
         /// <summary>
-        /// Listens for the user's click on a toast of this client.
+        /// Called before the first toast; the toasts need nothing set up beforehand.
         /// </summary>
         public void Init()
         {
             Logger.Instance.Info(ClassName, "Init", "Begin");
-            ToastNotificationManagerCompat.OnActivated -= OnToastActivated;
-            ToastNotificationManagerCompat.OnActivated += OnToastActivated;
             Logger.Instance.Info(ClassName, "Init", "End");
         }
 
@@ -64,11 +62,6 @@ namespace Evritra.Voice.Notification
                 Logger.Instance.Error(ClassName, "ShowUWPUpgradeToast", "Failed for {0}", ex.Message);
             }
             Logger.Instance.Info(ClassName, "ShowUWPUpgradeToast", "End");
-        }
-
-        private void OnToastActivated(ToastNotificationActivatedEventArgsCompat e)
-        {
-            Logger.Instance.Info(ClassName, "OnToastActivated", "Argument={0}", e.Argument);
         }
     }
 }

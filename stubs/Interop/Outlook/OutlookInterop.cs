@@ -24,11 +24,11 @@ namespace Microsoft.Office.Interop.Outlook
         string To { get; set; }
         [DispId(37120)]
         string Body { get; set; }
-        [DispId(3586)]
+        [DispId(3587)]
         string CC { get; set; }
         [DispId(55)]
         string Subject { get; set; }
-        [DispId(262)]
+        [DispId(61606)]
         void Display(object Modal = null);
     }
 }

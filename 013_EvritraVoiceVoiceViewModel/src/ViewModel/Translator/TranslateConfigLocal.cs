@@ -486,9 +486,8 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.Translator
             switch (WindowStateManager.Instance.InputSourceType)
             {
                 // Saved names are matched case-sensitively; Mic and any unknown value fall back to
-                // BOTH. The setter saves the enum's name, which may be either spelling.
+                // BOTH.
                 case "Speaker":
-                case "SPEAKER":
                     TranslatorVoiceInputType = VoiceSourceType.SPEAKER;
                     break;
                 case "Mic":

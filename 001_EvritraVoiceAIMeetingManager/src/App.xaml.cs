@@ -56,7 +56,6 @@ namespace Evritra.Voice.AIMeetingManager
             SystemParameters.StaticPropertyChanged += SystemParameters_StaticPropertyChanged;
 
             ViewModelManager.Instance.ChangeViewEvent += OnChangeView;
-            ViewModelManager.Instance.CloseViewEvent += OnCloseView;
             ViewModelManager.Instance.ShowMessageDialogEvent += OnShowMessageDialog;
             ViewModelManager.Instance.MainWindowEvent += OnMainWindowEvent;
             ViewModelManager.Instance.CreateViewModelInstances();
@@ -126,6 +125,8 @@ namespace Evritra.Voice.AIMeetingManager
                 Logger.Instance.Info(ClassName, "OnChangeView", "Begin, ToView={0}", e.ToView);
                 switch (e.ToView)
                 {
+                    case ViewType.TranscribeMain:
+                    case ViewType.TranscribeMainFromTaskbar:
                     case ViewType.Translator:
                     case ViewType.TranslateNormalWindow:
                         ShowWindow<TranslatorWindow>(() => new TranslatorWindow());
@@ -147,29 +148,6 @@ namespace Evritra.Voice.AIMeetingManager
                         break;
                 }
                 Logger.Instance.Info(ClassName, "OnChangeView", "End");
-            });
-        }
-
-        private void OnCloseView(CloseViewEventArgs e)
-        {
-            Dispatcher.Invoke(() =>
-            {
-                Logger.Instance.Info(ClassName, "OnCloseView", "CloseView={0}", e.CloseView);
-                switch (e.CloseView)
-                {
-                    case ViewType.Translator:
-                    case ViewType.TranslateNormalWindow:
-                        Windows.OfType<TranslatorWindow>().FirstOrDefault()?.Close();
-                        break;
-                    case ViewType.EasyTranslatorWindow:
-                        Windows.OfType<EasyTranslatorWindow>().FirstOrDefault()?.Close();
-                        break;
-                    case ViewType.NoteEditor:
-                    case ViewType.NoteEditorWindow:
-                    case ViewType.NoteEditorListWindow:
-                        Windows.OfType<NoteEditorWindow>().FirstOrDefault()?.Close();
-                        break;
-                }
             });
         }
 

@@ -26,6 +26,12 @@ namespace Evritra.Voice.VoiceViewModel.TranscribeMain
         /// </summary>
         protected string _saveFileName = string.Empty;
 
+        /// <summary>
+        /// Index in TranscribeDataItems of the running session's first item; the list also keeps
+        /// the items of earlier sessions.
+        /// </summary>
+        private int _sessionFirstItemIndex;
+
         public TranscribeMainViewModel()
         { 
             IsVsiAuthorized = ViewModelManager.Instance.IsVSIAvailable;
@@ -55,6 +61,7 @@ namespace Evritra.Voice.VoiceViewModel.TranscribeMain
             Logger.Instance.Info(ClassName, "StartPrivate", "Begin");
             EngineStateForUser = SpeechEngineStateEnum.Begining;
             _saveFileName = GetSaveFileName();
+            _sessionFirstItemIndex = TranscribeDataItems.Count;
             bool result = false;
             try
             {
@@ -80,7 +87,7 @@ namespace Evritra.Voice.VoiceViewModel.TranscribeMain
             {
                 Logger.Instance.Error(ClassName, "StopPrivate", "Failed for {0}", ex.Message);
             }
-            ViewModelFilesHelper.Instance.WriteTranslateItemsToTXTFile(_saveFileName, TranscribeDataItems.Where(i => !i.IsTimeLine).ToList());
+            ViewModelFilesHelper.Instance.WriteTranslateItemsToTXTFile(_saveFileName, TranscribeDataItems.Skip(_sessionFirstItemIndex).Where(i => !i.IsTimeLine).ToList());
             EngineStateForUser = SpeechEngineStateEnum.Ready;
             Logger.Instance.Info(ClassName, "StopPrivate", "End");
         }
@@ -115,12 +122,17 @@ namespace Evritra.Voice.VoiceViewModel.TranscribeMain
         /// <summary>
         /// Routes a speech-service event by the ending of its type name, which is the same for
         /// the translation, subtitle and voice-input kinds: results become items, failures and
-        /// warnings become notices. Runs on the UI thread, in arrival order.
+        /// warnings become notices. Runs on the UI thread, in arrival order. The service reports
+        /// the engine's normal stop as a failure without an error code, which ends a session that
+        /// is stopping or stopped as Stopped does; a refused start comes as Started with an error
+        /// code.
         /// </summary>
         protected void HandleServiceEvent(EventArgs e, SpeechServiceEventType type, string errorCode, string errorMsg)
         {
             string name = type.ToString();
-            if (name.EndsWith("Failed"))
+            bool isStopping = EngineStateForUser == SpeechEngineStateEnum.Stopping || EngineStateForUser == SpeechEngineStateEnum.Ready;
+            bool isStopReply = name.EndsWith("Failed") && string.IsNullOrEmpty(errorCode) && isStopping;
+            if ((name.EndsWith("Failed") && !isStopReply) || (name.EndsWith("Started") && !string.IsNullOrEmpty(errorCode)))
             {
                 ProcessErrorInfor(errorCode, errorMsg);
                 return;
@@ -135,7 +147,7 @@ namespace Evritra.Voice.VoiceViewModel.TranscribeMain
                 {
                     ProcessAlarmInformation(errorCode);
                 }
-                else if (name.EndsWith("Stopped"))
+                else if (name.EndsWith("Stopped") || isStopReply)
                 {
                     EngineStateForUser = SpeechEngineStateEnum.Ready;
                 }

@@ -15,17 +15,33 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.Transcribe
     {
         private LanguagesConfigItem _currentSourceLanguage;
         private LanguagesConfigItem _currentTargetLanguage;
-        private readonly ObservableCollection<LanguagesConfigItem> _supportedSourceLanguages;
+        private ObservableCollection<LanguagesConfigItem> _supportedSourceLanguages;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// Takes the lists the speech service holds now and chooses the saved subtitle languages
-        /// where they are offered; otherwise the first entry is chosen.
+        /// Chooses from the lists the speech service holds now, and again each time the service
+        /// reports its languages.
         /// </summary>
         public TranscribeLanguageConfig(ViewType viewType)
         {
             Logger.Instance.Info("TranscribeLanguageConfig", "TranscribeLanguageConfig", "Begin, view={0}", viewType);
+            ChooseLanguages();
+            SpeechServiceManager.Instance.LanguageCapabilityChanged += OnLanguageCapabilityChanged;
+            Logger.Instance.Info("TranscribeLanguageConfig", "TranscribeLanguageConfig", "End");
+        }
+
+        private void OnLanguageCapabilityChanged(object sender, LanguagesConfigData e)
+        {
+            ChooseLanguages();
+        }
+
+        /// <summary>
+        /// Takes the service's lists and chooses the saved subtitle languages where they are
+        /// offered; otherwise the first entry is chosen.
+        /// </summary>
+        private void ChooseLanguages()
+        {
             var info = SpeechServiceManager.Instance.LanguageCapabilityInfo;
             _supportedSourceLanguages = new ObservableCollection<LanguagesConfigItem>(info?.FromLanguages ?? Enumerable.Empty<LanguagesConfigItem>());
             var supportedTargetLanguages = (info?.ToLanguages ?? Enumerable.Empty<LanguagesConfigItem>()).ToList();
@@ -34,9 +50,8 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.Transcribe
                 item.Name = TranscribeLanguagesParser.LanguageParser(item.ID);
             }
 
-            _currentSourceLanguage = Select(_supportedSourceLanguages, WindowStateManager.Instance.SubtitleFromLanguage);
-            _currentTargetLanguage = Select(supportedTargetLanguages, WindowStateManager.Instance.SubtitleToLanguage, _currentSourceLanguage?.ID);
-            Logger.Instance.Info("TranscribeLanguageConfig", "TranscribeLanguageConfig", "End");
+            CurrentSourceLanguage = Select(_supportedSourceLanguages, WindowStateManager.Instance.SubtitleFromLanguage);
+            CurrentTargetLanguage = Select(supportedTargetLanguages, WindowStateManager.Instance.SubtitleToLanguage, _currentSourceLanguage?.ID);
         }
 
         public LanguagesConfigItem CurrentSourceLanguage

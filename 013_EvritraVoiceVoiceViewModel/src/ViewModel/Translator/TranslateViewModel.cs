@@ -28,6 +28,7 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.Translator
         public TranslateViewModel()
         {
             _configInstance.PropertyChanged += OnConfigPropertyChanged;
+            PropertyChanged += OnNotificationChanged;
             VoiceInputChangeCommand = new DelegateCommand(OnVoiceInputChange, (object p) => true);
         }
 
@@ -55,6 +56,22 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.Translator
         }
 
         public event Action<TranslateDisplayMode> ScrollToEndEvent;
+
+        /// <summary>
+        /// The status bar's notice: the text of Notification while it is visible.
+        /// </summary>
+        public string TipsMessage
+        {
+            get { return IsNotificationVisible ? Notification?.PreText : string.Empty; }
+        }
+
+        /// <summary>
+        /// The status bar's link, shown while a visible notice has link text.
+        /// </summary>
+        public bool TipsRightVisibility
+        {
+            get { return IsNotificationVisible && !string.IsNullOrEmpty(Notification?.LinkText); }
+        }
 
         /// <summary>
         /// The language pairs the window's selector offers, built from the service's translations
@@ -104,6 +121,15 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.Translator
         private void OnLanguageCapabilityChanged(object sender, LanguagesConfigData e)
         {
             _configInstance.SetSupportedLanguageList();
+        }
+
+        private void OnNotificationChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "Notification" || e.PropertyName == "IsNotificationVisible")
+            {
+                OnPropertyChanged("TipsMessage");
+                OnPropertyChanged("TipsRightVisibility");
+            }
         }
 
         private void OnConfigPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -5,6 +5,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 using SeldeVia.Common;
@@ -32,26 +34,31 @@ namespace EvritraVoice.Tests
         {
             using (var server = new LocalServer(c => LocalServer.Send(c.Response, 200, Encoding.UTF8.GetBytes(Feed))))
             {
-                var info = FetchFeed(server);
+                PointFeedAt(server);
+                var (hasNewVersion, info) = UpdateCore.Instance.CheckPackageUpdates(false, "3.3.9.20000");
 
-                Assert.True(info.IsValid());
+                Assert.True(hasNewVersion);
                 Assert.Equal("3.3.53.10031", info.Version);
                 Assert.Equal("http://127.0.0.1/dtsw/QUATAVIK/VoiceAssistantSetup.exe", info.DownloadURL);
                 Assert.Equal("/VERYSILENT /NORESTART", info.InstallArguments);
                 Assert.Equal("<item>A</item>", info.UpdateContents_zh);
                 Assert.Equal("<item>Fix A</item><item>Add B</item>", info.UpdateContents_en);
-                Assert.True((bool) Call("CheckVersion", "3.3.9.20000", info.Version));
-                Assert.False((bool) Call("CheckVersion", "3.3.53.10031", info.Version));
+                Assert.False(UpdateCore.Instance.CheckPackageUpdates(false, "3.3.53.10031").hasNewVersion);
             }
         }
 
         [Fact]
-        public void Check_MalformedFeedGivesNoUpdateInfo()
+        public void Check_MalformedFeedGivesNoUpdate()
         {
             var broken = Encoding.UTF8.GetBytes("<updates><quatavik><version>3.3.53.10031</version>");
             using (var server = new LocalServer(c => LocalServer.Send(c.Response, 200, broken)))
             {
-                Assert.Null(FetchFeed(server));
+                PointFeedAt(server);
+                var (hasNewVersion, info) = UpdateCore.Instance.CheckPackageUpdates(false, "3.3.9.20000");
+
+                Assert.False(hasNewVersion);
+                Assert.Equal("3.3.9.20000", info.Version);
+                Assert.Null(info.DownloadURL);
             }
         }
 
@@ -69,28 +76,9 @@ namespace EvritraVoice.Tests
                 LocalServer.Send(c.Response, range == null ? 200 : 206, package.Skip(from).ToArray());
             }))
             {
-                var dir = Path.Combine(Path.GetTempPath(), "seldevia-" + Guid.NewGuid());
-                Directory.CreateDirectory(dir);
-                var path = Path.Combine(dir, "VoiceAssistantSetup.exe");
+                var path = NewPackagePath();
                 File.WriteAllBytes(path, package.Take(onDisk).ToArray());
-                var info = new UpdateInfoData {Version = "3.3.53.10031", DownloadURL = server.Url + "VoiceAssistantSetup.exe"};
-                var fileInfo = new DownLoadFileInfoData
-                {
-                    FileStatus = DownLoadFileStatus.LocalFile_UnDownLoaded,
-                    CurrentDownLoadSize = onDisk,
-                    LocalStorePath = path
-                };
-                var events = new List<UpdateEventData>();
-                Action<UpdateEventData> record = e => events.Add(e);
-                UpdateCore.Instance.UpdateEvent += record;
-                try
-                {
-                    Call("DownLoadInstallPack", info, fileInfo);
-                }
-                finally
-                {
-                    UpdateCore.Instance.UpdateEvent -= record;
-                }
+                var events = Download(server, DownLoadFileStatus.LocalFile_UnDownLoaded, onDisk, path);
 
                 Assert.Equal("bytes=50000-", range);
                 Assert.Equal(package, File.ReadAllBytes(path));
@@ -102,26 +90,85 @@ namespace EvritraVoice.Tests
                 Assert.Equal(UpdateStatus.Error, events.Last().Status);
                 Assert.Equal(UpdateErrorCode.ERR_Download_Failed, events.Last().ErrorCode);
                 Assert.Equal(path, events.Last().LocalStorePath);
-                Directory.Delete(dir, true);
+                Directory.Delete(Path.GetDirectoryName(path), true);
+            }
+        }
+
+        [Fact]
+        public void Download_SucceedingOnTheLastTry_IsDownloadedWithNoError()
+        {
+            // Off Windows CreateFromSignedFile reads a certificate file, so the package is the
+            // signer's certificate itself, trusted for this test through the user's root store.
+            using (var key = RSA.Create(2048))
+            using (var signer = new CertificateRequest("CN=Evritra", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+                .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1)))
+            using (var root = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
+            {
+                var package = signer.Export(X509ContentType.Cert);
+                var tries = 0;
+                root.Open(OpenFlags.ReadWrite);
+                root.Add(signer);
+                try
+                {
+                    // Two empty replies, then the package.
+                    using (var server = new LocalServer(c => LocalServer.Send(c.Response, ++tries < 3 ? 204 : 200, tries < 3 ? new byte[0] : package)))
+                    {
+                        var path = NewPackagePath();
+                        var events = Download(server, DownLoadFileStatus.LocalFile_NoFile, 0, path);
+
+                        Assert.Equal(3, tries);
+                        Assert.Equal(package, File.ReadAllBytes(path));
+                        Assert.Equal(UpdateStatus.Downloaded, events.Last().Status);
+                        Assert.DoesNotContain(events, e => e.Status == UpdateStatus.Error);
+                        Directory.Delete(Path.GetDirectoryName(path), true);
+                    }
+                }
+                finally
+                {
+                    root.Remove(signer);
+                }
             }
         }
 
         /// <summary>
-        /// Points the production feed URL that UpdateCore keeps at the server, then fetches and
-        /// parses the feed as CheckPackageUpdates does.
+        /// Points the production feed URL that UpdateCore keeps at the server.
         /// </summary>
-        private static UpdateInfoData FetchFeed(LocalServer server)
+        private static void PointFeedAt(LocalServer server)
         {
             typeof(UpdateCore).GetField("_updateInfoUrl", BindingFlags.Instance | BindingFlags.NonPublic)
                 .SetValue(UpdateCore.Instance, server.Url + "dtsw/QUATAVIK/VoiceAssistant.xml");
-            var data = (string) Call("DownLoadUpdateInfo", false);
-            return (UpdateInfoData) Call("ParseDataXml", data);
         }
 
-        private static object Call(string method, params object[] args)
+        private static string NewPackagePath()
         {
-            return typeof(UpdateCore).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(UpdateCore.Instance, args);
+            var dir = Path.Combine(Path.GetTempPath(), "seldevia-" + Guid.NewGuid());
+            Directory.CreateDirectory(dir);
+            return Path.Combine(dir, "VoiceAssistantSetup.exe");
+        }
+
+        /// <summary>
+        /// Downloads the server's package into path as DownloadPackages does once it knows the local
+        /// file (its own start reads the INI file through kernel32, which is not here), and returns
+        /// the events raised.
+        /// </summary>
+        private static List<UpdateEventData> Download(LocalServer server, DownLoadFileStatus status, long onDisk, string path)
+        {
+            var info = new UpdateInfoData {Version = "3.3.53.10031", DownloadURL = server.Url + "VoiceAssistantSetup.exe"};
+            var fileInfo = new DownLoadFileInfoData {FileStatus = status, CurrentDownLoadSize = onDisk, LocalStorePath = path};
+            var events = new List<UpdateEventData>();
+            Action<UpdateEventData> record = e => events.Add(e);
+            UpdateCore.Instance.UpdateEvent += record;
+            try
+            {
+                typeof(UpdateCore).GetMethod("DownLoadInstallPack", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(UpdateCore.Instance, new object[] {info, fileInfo});
+            }
+            finally
+            {
+                UpdateCore.Instance.UpdateEvent -= record;
+            }
+
+            return events;
         }
 
         /// <summary>

@@ -613,7 +613,7 @@ namespace SeldeVia.Common
                             ErrorCode = UpdateErrorCode.Succeed
                         };
                         UpdateEvent?.Invoke(finishedEvent);
-                        break;
+                        return;
                     }
                 }
                 catch (Exception ex)
@@ -630,8 +630,8 @@ namespace SeldeVia.Common
                 }
             }
 
-            // This runs after every exit from the loop, including the break after success. It
-            // reports an error when the connection is gone or all three attempts were used.
+            // A success has returned above, so this runs only after a failure. It reports an error
+            // when the connection is gone or all three attempts were used.
             if (!NativeHelper.IsInternetAvailable() || retryCount >= 3)
             {
                 Logger.Instance.Error(ClassName, nameof(DownLoadInstallPack), "Failed for more than 3 attempts");

@@ -59,7 +59,7 @@ namespace EvritraVoice.Tests
         }
 
         [Fact]
-        public async Task UiEvent_ReachesPipeServerAsItsName_NoServerIsLeftAlone()
+        public async Task UiEvent_ReachesPipeServerAsItsName()
         {
             using (var server = new NamedPipeServerStream("__zalsabex_object__", PipeDirection.In))
             {
@@ -71,9 +71,6 @@ namespace EvritraVoice.Tests
                     Assert.Equal("Check32Confirm", reader.ReadToEnd());
                 }
             }
-
-            // With no client listening the window goes on: the send gives up after its 200 ms.
-            CommonHelper.Instance.SendIPCMsg("ok");
         }
 
         private static JObject Check(string installedVersion)

@@ -268,12 +268,13 @@ namespace EvritraVoice.Tests
         }
 
         [Fact]
-        public void ProductStatusReachesTheInitialisedTracker()
+        public void ProductStatusIsTheNativeTrackersAnswer()
         {
             // The product status is sent whatever the user's opt-in, through the native library
-            // that the wrapper set up on first use.
+            // that the wrapper set up on first use; once the library has finished it refuses.
             Assert.Equal(0, LudpWapper.Instance.TrackProductStatus("StatusChange", "Active"));
-            Assert.True(LudpWapper.IsTrackerInitialized());
+            LudpWapper.Finish();
+            Assert.Equal(-1, LudpWapper.Instance.TrackProductStatus("StatusChange", "Active"));
         }
     }
 }

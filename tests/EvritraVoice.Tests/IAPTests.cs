@@ -3,7 +3,6 @@ extern alias StoreStandIn;
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
@@ -15,18 +14,18 @@ using Xunit;
 namespace EvritraVoice.Tests
 {
     /// <summary>
-    /// 009's LanguageIAP against the Store stand-in, with the purchase back end an HttpListener on
-    /// 127.0.0.1 that 013's CuiRequestAgent is pointed at.
+    /// 009's LanguageIAP against the Store stand-in, with the purchase back end on the tests' local
+    /// server (127.0.0.1) that 013's CuiRequestAgent is pointed at.
     /// </summary>
     public class IAPTests
     {
         /// <summary>
-        /// The translatorpay back end: a token, a charge and an order query, each answering what
-        /// the test puts in its field. Bodies of the POSTs are kept.
+        /// The translatorpay back end, served by SeldeViaTests' LocalServer: a token, a charge and
+        /// an order query, each answering what the test puts in its field. The charge's body is kept.
         /// </summary>
         private sealed class PayServer : IDisposable
         {
-            private readonly HttpListener _listener = new HttpListener();
+            private readonly SeldeViaTests.LocalServer _server;
 
             public string TokenReply = "{\"mstoken\":\"tok\"}";
             public string ChargeReply = "";
@@ -35,16 +34,10 @@ namespace EvritraVoice.Tests
 
             public PayServer()
             {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                string url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/pay/";
-                probe.Stop();
-                _listener.Prefixes.Add(url);
-                _listener.Start();
-                Task.Run(Serve);
-                SetAgent("_urlStoreAdAccessToken", url + "mscollectiontoken");
-                SetAgent("_urlStorePurchaseCharge", url);
-                SetAgent("_urlStorePurchaseFulfill", url + "querymsorders");
+                _server = new SeldeViaTests.LocalServer(Answer);
+                SetAgent("_urlStoreAdAccessToken", _server.Url + "pay/mscollectiontoken");
+                SetAgent("_urlStorePurchaseCharge", _server.Url + "pay/");
+                SetAgent("_urlStorePurchaseFulfill", _server.Url + "pay/querymsorders");
                 CuiRequestAgent.CuiToken = "cui";
             }
 
@@ -53,38 +46,25 @@ namespace EvritraVoice.Tests
                 typeof(CuiRequestAgent).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, url);
             }
 
-            private void Serve()
+            private void Answer(HttpListenerContext context)
             {
-                while (_listener.IsListening)
+                string path = context.Request.Url.AbsolutePath;
+                string reply = OrdersReply;
+                if (path.EndsWith("/mscollectiontoken"))
                 {
-                    try
-                    {
-                        var context = _listener.GetContext();
-                        string path = context.Request.Url.AbsolutePath;
-                        string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
-                        string reply = OrdersReply;
-                        if (path.EndsWith("/mscollectiontoken"))
-                        {
-                            reply = context.Request.Headers["Authorization"] == "Bearer cui" ? TokenReply : "";
-                        }
-                        else if (path.EndsWith("/pay/"))
-                        {
-                            ChargeBody = body;
-                            reply = ChargeReply;
-                        }
-                        byte[] bytes = Encoding.UTF8.GetBytes(reply);
-                        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                        context.Response.Close();
-                    }
-                    catch (Exception)
-                    {
-                    }
+                    reply = context.Request.Headers["Authorization"] == "Bearer cui" ? TokenReply : "";
                 }
+                else if (path.EndsWith("/pay/"))
+                {
+                    ChargeBody = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                    reply = ChargeReply;
+                }
+                SeldeViaTests.LocalServer.Send(context.Response, 200, Encoding.UTF8.GetBytes(reply));
             }
 
             public void Dispose()
             {
-                _listener.Close();
+                _server.Dispose();
                 SetAgent("_urlStoreAdAccessToken", null);
                 SetAgent("_urlStorePurchaseCharge", null);
                 SetAgent("_urlStorePurchaseFulfill", null);

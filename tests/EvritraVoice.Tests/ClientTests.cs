@@ -1,48 +1,67 @@
+using System;
+using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
-using Evritra.Voice.AIMeetingManager.Views.NoteEditor;
+using System.Threading.Tasks;
+using Evritra.Voice.VoiceViewModel;
+using Evritra.Voice.VoiceViewModel.Model.Translator;
+using Evritra.Voice.VoiceViewModel.ViewModel.NoteEditor;
+using Evritra.Voice.VoiceViewModel.ViewModel.Setting;
 using Xunit;
 
 namespace EvritraVoice.Tests
 {
+    /// <summary>
+    /// Part 001's note editor: its list and detail pages (WPF, not touched) drive 013's note editor
+    /// view model. The test sets the process's documents folder and the manager's view models, so
+    /// it runs apart from the others.
+    /// </summary>
+    [Collection("ClientNoteEditor")]
     public class ClientTests
     {
-        private static string[] Texts(EditorStack<ParagraphText> stack)
-        {
-            return stack.Select(p => p.Text).ToArray();
-        }
-
         [Fact]
-        public void EditorStackKeepsTheNewestParagraphTextsUpToItsCapacity()
+        public async Task NoteEditorListsOpensEditsAndSavesATranscript()
         {
-            var undo = new EditorStack<ParagraphText>(3);
-            foreach (string text in new[] { "A", "B", "C", "D" })
+            // Transcripts are saved under Documents\WELVORO when the client's settings name no folder;
+            // off Windows the documents folder is XDG_DOCUMENTS_DIR.
+            string documents = Path.Combine(Path.GetTempPath(), "notes-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(documents, "WELVORO", "140509");
+            Directory.CreateDirectory(folder);
+            File.WriteAllLines(Path.Combine(folder, "140509123.txt"), new[] { " **** 00:00:05 **** english **** chinese", "helo", "你好" });
+            string before = Environment.GetEnvironmentVariable("XDG_DOCUMENTS_DIR");
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", documents);
+            try
             {
-                undo.Push(new ParagraphText("p1", text));
+                // The two view models the note editor uses, made as CreateViewModelInstances makes
+                // them; that method also makes the translator's, whose types load WPF.
+                var manager = ViewModelManager.Instance;
+                manager.SettingViewModelInstance = new SettingViewModel();
+                var editor = manager.NoteEditorViewModelInstance = new NoteEditorViewModelPartial();
+                ObservableCollection<TranslateItem> items = null;
+                editor.TranslateItemsCompleted += (s, e) => items = e;
+
+                editor.LoadListPageData();
+                editor.SelectedNote = Assert.Single(editor.NoteList);
+                editor.LoadDetailPageData();
+                items[0].SourceText = "hello";
+                await editor.SaveToFileAsync(items.ToList());
+                editor.LoadDetailPageData();
+
+                Assert.Equal("hello", Assert.Single(items).SourceText);
+                Assert.Equal("你好", items[0].TargetText);
+                Assert.Equal(TimeSpan.FromSeconds(5), items[0].CurrentOffset);
+                Assert.Equal("chinese", items[0].TargetLanguage);
             }
-            // The oldest entry goes; the rest keep their order, newest on top.
-            Assert.Equal(new[] { "D", "C", "B" }, Texts(undo));
-            Assert.Equal("D", undo.Pop().Text);
-            Assert.Equal("p1", undo.Peek().Name);
-
-            // Without a capacity (the editor's stacks before UndoLimitCount is set) only the newest entry stays.
-            var unlimited = new EditorStack<ParagraphText>();
-            unlimited.Push(new ParagraphText("p1", "A"));
-            unlimited.Push(new ParagraphText("p2", "B"));
-            Assert.Equal(new[] { "B" }, Texts(unlimited));
-        }
-
-        [Fact]
-        public void EditorStackRemoveExcessKeepsTheNewestCount()
-        {
-            var undo = new EditorStack<ParagraphText>(5);
-            foreach (string text in new[] { "A", "B", "C" })
+            finally
             {
-                undo.Push(new ParagraphText("p1", text));
+                Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", before);
+                Directory.Delete(documents, true);
             }
-            undo.RemoveExcess(3);
-            Assert.Equal(new[] { "C", "B", "A" }, Texts(undo));
-            undo.RemoveExcess(2);
-            Assert.Equal(new[] { "C", "B" }, Texts(undo));
         }
+    }
+
+    [CollectionDefinition("ClientNoteEditor", DisableParallelization = true)]
+    public class ClientNoteEditorCollection
+    {
     }
 }

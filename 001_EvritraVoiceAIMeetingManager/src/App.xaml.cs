@@ -88,6 +88,7 @@ namespace Evritra.Voice.AIMeetingManager
         /// </summary>
         private void OnMainWindowEvent(object sender, MainWindowEventArgs e)
         {
+            Logger.Instance.Info(ClassName, "OnMainWindowEvent", "Type={0}", e.Type);
             if (e.Type != MainWindowEventType.CloseClient)
             {
                 return;

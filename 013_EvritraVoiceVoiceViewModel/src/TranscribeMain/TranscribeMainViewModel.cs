@@ -130,9 +130,11 @@ namespace Evritra.Voice.VoiceViewModel.TranscribeMain
         protected void HandleServiceEvent(EventArgs e, SpeechServiceEventType type, string errorCode, string errorMsg)
         {
             string name = type.ToString();
-            bool isStopping = EngineStateForUser == SpeechEngineStateEnum.Stopping || EngineStateForUser == SpeechEngineStateEnum.Ready;
-            bool isStopReply = name.EndsWith("Failed") && string.IsNullOrEmpty(errorCode) && isStopping;
-            if ((name.EndsWith("Failed") && !isStopReply) || (name.EndsWith("Started") && !string.IsNullOrEmpty(errorCode)))
+            bool isFailed = name.EndsWith("Failed");
+            bool isStopReply = isFailed && string.IsNullOrEmpty(errorCode)
+                && (EngineStateForUser == SpeechEngineStateEnum.Stopping || EngineStateForUser == SpeechEngineStateEnum.Ready);
+            bool isRefusedStart = name.EndsWith("Started") && !string.IsNullOrEmpty(errorCode);
+            if ((isFailed && !isStopReply) || isRefusedStart)
             {
                 ProcessErrorInfor(errorCode, errorMsg);
                 return;

@@ -76,6 +76,7 @@ namespace Evritra.Voice.AIMeetingManager.Views.EasyTranslator
                 // Detach the view model before closing, because it is a shared instance that
                 // outlives this window.
                 this.DataContext = null;
+                this._viewmodel.ScrollToEndEvent -= ScrollToEnd;
                 base.OnClosing(e);
             }
             else

@@ -153,7 +153,8 @@ namespace Evritra.Voice.AIMeetingManager.Views.NoteEditor
 
         private void UndoInfo(EditorUndoRedoInfo undoInfo)
         {
-            if (undoInfo == null)
+            // An entry without text (its paragraph had no name) is not restored.
+            if (undoInfo == null || undoInfo.Text == null)
             {
                 return;
             }
@@ -163,11 +164,15 @@ namespace Evritra.Voice.AIMeetingManager.Views.NoteEditor
         }
         private void RedoInfo(EditorUndoRedoInfo redoInfo)
         {
-            if (redoInfo == null)
+            if (redoInfo == null || redoInfo.Text == null)
             {
                 return;
             }
             var paragraph = this.Document.Blocks.FirstOrDefault(p => p.Name == redoInfo.ParagraphName) as Paragraph;
+            if (paragraph == null)
+            {
+                return;
+            }
             paragraph.Inlines.Clear();
             paragraph.Inlines.Add(redoInfo.Text);
         }

@@ -101,12 +101,14 @@ namespace Evritra.Voice.AIMeetingManager.Views.NoteEditor
         {
             if (this.NavigationService.CanGoBack)
             {
-                this._viewModel.TranslatedEvent -= _viewModel_TranslatedEvent;
-                this._viewModel.TranslateItemsCompleted -= _viewModel_TranslateItemsCompleted;
-                this._viewModel.PlayDurationEvent -= _viewModel_PlayDurationEvent;
-                this._viewModel.PlayFromPositionEvent -= _viewModel_PlayFromPositionEvent;
                 if (await this.BeforeLeaveAsync())
+                {
+                    this._viewModel.TranslatedEvent -= _viewModel_TranslatedEvent;
+                    this._viewModel.TranslateItemsCompleted -= _viewModel_TranslateItemsCompleted;
+                    this._viewModel.PlayDurationEvent -= _viewModel_PlayDurationEvent;
+                    this._viewModel.PlayFromPositionEvent -= _viewModel_PlayFromPositionEvent;
                     this.NavigationService.GoBack();
+                }
             }
         }
 

@@ -365,6 +365,10 @@ namespace Evritra.Voice.AIMeetingManager.Views.Translator
                     else
                     {
                         resultElement = GetVisualElement(child, elementName);
+                        if (resultElement != null)
+                        {
+                            break;
+                        }
                     }
                 }
             }

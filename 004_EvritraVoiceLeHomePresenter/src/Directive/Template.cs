@@ -308,13 +308,13 @@ namespace Evritra.Voice.LeHomePresenter.Directive
             {
                 object payLoad = curAudioTempUnit.payLoad;
 
-                // The cast of model assumes the new template has the same player type as the
-                // current one; a mix of AudioPlayer1 and AudioPlayer2 throws InvalidCastException.
-                if (payLoad is XUITmpAudioPlayer1)
+                // The play mode is copied only when the new template has the same player type as
+                // the current one.
+                if (payLoad is XUITmpAudioPlayer1 && model is XUITmpAudioPlayer1)
                 {
                     ((XUITmpAudioPlayer1)payLoad).content.contentAudioPlayer1.playMode = ((XUITmpAudioPlayer1)model).content.contentAudioPlayer1.playMode;
                 }
-                else if (payLoad is XUITmpAudioPlayer2)
+                else if (payLoad is XUITmpAudioPlayer2 && model is XUITmpAudioPlayer2)
                 {
                     ((XUITmpAudioPlayer2)payLoad).content.contentAudioPlayer2.playMode = ((XUITmpAudioPlayer2)model).content.contentAudioPlayer2.playMode;
                 }

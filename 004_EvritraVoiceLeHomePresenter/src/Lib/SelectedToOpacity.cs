@@ -10,7 +10,7 @@ namespace Evritra.Voice.LeHomePresenter.Lib
     {
         /// <summary>
         /// Maps a bool to opacity 1 or 0, and null to 0. A value that is not a bool throws
-        /// InvalidCastException. The result is a boxed int.
+        /// InvalidCastException. The result is a boxed double.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
@@ -19,12 +19,12 @@ namespace Evritra.Voice.LeHomePresenter.Lib
             {
                 if ((bool)value)
                 {
-                    return 1;
+                    return 1.0;
                 }
-                else return 0;
+                else return 0.0;
             }
             else
-                return 0;
+                return 0.0;
         }
 
 

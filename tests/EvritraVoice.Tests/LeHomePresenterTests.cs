@@ -107,6 +107,7 @@ namespace EvritraVoice.Tests
         {
             Assert.Equal("185", ViewLib.GetTotalSecond("3:05"));
             Assert.Equal("3723", ViewLib.GetTotalSecond("1:02:03"));
+            Assert.Equal("1530", ViewLib.GetTotalSecond("25:30"));
             Assert.Throws<FormatException>(() => ViewLib.GetTotalSecond("3:5x"));
         }
     }

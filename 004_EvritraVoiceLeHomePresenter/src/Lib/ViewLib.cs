@@ -62,12 +62,12 @@ namespace Evritra.Voice.LeHomePresenter.Lib
 
         /// <summary>
         /// Accepts "mm:ss" or "hh:mm:ss" and returns whole seconds as a string, e.g. "3:05" gives
-        /// "185" and "1:02:03" gives "3723". TimeSpan.Parse runs first and throws on text it cannot
-        /// parse, before the split is reached.
+        /// "185" and "1:02:03" gives "3723". Except for two fields, TimeSpan.Parse runs first and
+        /// throws on text it cannot parse, before the split is reached.
         /// </summary>
         public static string GetTotalSecond(string time)
         {
-            var totalSecond = TimeSpan.Parse(time).TotalSeconds;
+            var totalSecond = time != null && time.Split(':').Length == 2 ? 0 : TimeSpan.Parse(time).TotalSeconds;
             var t = time.Split(':');
             int min = 0;
             // Two fields are read here as minutes and seconds, because TimeSpan.Parse would read
@@ -108,11 +108,11 @@ namespace Evritra.Voice.LeHomePresenter.Lib
                 showSb.Children.Add(showDa);
                 Storyboard.SetTargetProperty(showSb, new PropertyPath("Opacity"));
                 Storyboard.SetTarget(showSb, target);
-                showSb.Begin();
-                // The handler is attached after Begin, which works because Completed is raised
-                // later, on the dispatcher.
+                // The handler is attached before Begin, because the clock takes its Completed
+                // handlers when Begin creates it.
                 if (showSbCompleted != null)
                     showSb.Completed += showSbCompleted;
+                showSb.Begin();
                 #endregion
             }
             else
@@ -129,9 +129,9 @@ namespace Evritra.Voice.LeHomePresenter.Lib
                 hideSb.Children.Add(hideDa);
                 Storyboard.SetTargetProperty(hideSb, new PropertyPath("Opacity"));
                 Storyboard.SetTarget(hideSb, target);
-                hideSb.Begin();
                 if (hideSbCompleted != null)
                     hideSb.Completed += hideSbCompleted;
+                hideSb.Begin();
                 #endregion
             }
         }

@@ -193,9 +193,9 @@ namespace Evritra.Voice.LeHomePresenter.Player
             if ((uint)sender.Position.TotalSeconds != lastSecond)
             {
                 // Percent is the position over the duration. For example, 45 s of 180 s gives 25.
-                // While the duration is still zero the division gives a non-finite double and the
-                // uint cast has no defined result.
-                uint percent = (uint)(sender.Position.TotalSeconds * 100 / sender.NaturalDuration.TotalSeconds);
+                // While the duration is still zero the percent is reported as 0.
+                double duration = sender.NaturalDuration.TotalSeconds;
+                uint percent = duration > 0 ? (uint)(sender.Position.TotalSeconds * 100 / duration) : 0;
                 EPositionChanged?.Invoke(sender.Position, percent);
                 lastSecond = (uint)sender.Position.TotalSeconds;
             }

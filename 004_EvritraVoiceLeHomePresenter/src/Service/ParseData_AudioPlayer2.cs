@@ -1,6 +1,7 @@
 using Evritra.Voice.Common;
 using Evritra.Voice.LeHomePresenter.Bean.XUI.Template;
 using static Evritra.Voice.LeHomePresenter.Template.AudioPlayer2;
+using System.Linq;
 using System.Windows;
 using static Evritra.Voice.LeHomePresenter.Service.NavigationService;
 
@@ -25,8 +26,8 @@ namespace Evritra.Voice.LeHomePresenter.Service
             {
                 templateTitle = beanData.content.title ?? string.Empty,           //文体渠道标题
                 newsTitle = beanData.content.contentAudioPlayer2.title ?? string.Empty,           //新闻标题
-                tip = beanData.content.contentAudioPlayer2.tipList[0].title ?? string.Empty,     //换一换标题
-                query = beanData.content.contentAudioPlayer2.tipList[0].query ?? string.Empty,     //Query文本
+                tip = beanData.content.contentAudioPlayer2.tipList.FirstOrDefault()?.title ?? string.Empty,     //换一换标题
+                query = beanData.content.contentAudioPlayer2.tipList.FirstOrDefault()?.query ?? string.Empty,     //Query文本
                 memo = beanData.content.contentAudioPlayer2.memo ?? string.Empty,
                 imgUrl = beanData.content.contentAudioPlayer2.imgUrl ?? string.Empty,
                 backGroundUrl = beanData.content.backGroundUrl ?? string.Empty,    //背景图片

@@ -85,9 +85,8 @@ namespace Evritra.Voice.LeHomePresenter.Template
             this.MouseMove += AudioPlayer2_MouseMove;
             this.Loaded += AudioPlayer2_Loaded;
 
-            // Removing before adding keeps one subscription per handler, but the events are static
-            // and hold a reference to this window, so a closed window is still reached by later
-            // updates.
+            // Removing before adding keeps one subscription per handler; the events are static
+            // and hold a reference to this window until it unsubscribes when closing.
             Service.NavigationService.EAudioPlayer2DataUpdated -= NavigationService_EAudioPlayer2DataUpdated;
             Service.NavigationService.EAudioPlayer2DataUpdated += NavigationService_EAudioPlayer2DataUpdated;
 
@@ -284,6 +283,9 @@ namespace Evritra.Voice.LeHomePresenter.Template
             // Clears the singleton as soon as closing starts; the close is not cancelled, so this
             // window is not reused.
             AudioPlayer2.Instance = null;
+
+            Service.NavigationService.EAudioPlayer2DataUpdated -= NavigationService_EAudioPlayer2DataUpdated;
+            LeHomeManager.ELVAClientWindowSizeUpdated -= LeHomeManager_ELVAClientWindowSizeUpdated;
         }
 
         /// <summary>

@@ -100,7 +100,7 @@ namespace Evritra.Voice.LeHomePresenter.Template
 #pragma warning restore RCS1163, IDE0060
         {
             // Forwards every panel size update to the manager while this window is subscribed,
-            // including after it has been hidden.
+            // until it is closed and hidden.
             LeHomeManager.Instance.UpdateWindowParams(voicePanelStatus);
         }
 
@@ -201,6 +201,8 @@ namespace Evritra.Voice.LeHomePresenter.Template
         private void CloseWindow(UIHelper.CloseReason reason)
         {
             this.Visibility = Visibility.Hidden;
+            Body1.Instance = null;
+            LeHomeManager.ELVAClientWindowSizeUpdated -= LeHomeManager_ELVAClientWindowSizeUpdated;
 
             // fire event of Leaving window
             ELeavePage?.Invoke(cDataLocal.vcnObject, cDataLocal.beanData, typeof(Body1));

@@ -108,7 +108,7 @@ namespace Evritra.Voice.LeHomePresenter.Template
             Loaded += Dialog_Loaded;
 
             // Removing before adding keeps this instance's handler from being attached twice.
-            // Handlers of earlier instances stay attached.
+            // Closing removes it again.
             LeHomeManager.ELVAClientWindowSizeUpdated -= LeHomeManager_ELVAClientWindowSizeUpdated;
             LeHomeManager.ELVAClientWindowSizeUpdated += LeHomeManager_ELVAClientWindowSizeUpdated;
         }
@@ -173,6 +173,7 @@ namespace Evritra.Voice.LeHomePresenter.Template
             // next GetInstance with data build a fresh window.
             e.Cancel = true;
             Instance = null;
+            LeHomeManager.ELVAClientWindowSizeUpdated -= LeHomeManager_ELVAClientWindowSizeUpdated;
             CloseWindow(ViewLib.CloseReason.ByCode);
         }
 
@@ -223,8 +224,9 @@ namespace Evritra.Voice.LeHomePresenter.Template
                     {
                         stackPanel.Children.Clear();
                     }
-                    // Exactly two bubbles are added per paint. Entries past index 1 are ignored.
-                    for (int i = 0; i < 2; i++)
+                    // Two bubbles are added on entering, and again on a refresh only when Replace
+                    // has cleared the panel. Entries past index 1 are ignored.
+                    for (int i = 0; i < 2 && (reason == ViewLib.PaintReason.Enter || _dataModel1.actionType.Equals("Replace")); i++)
                     {
 
                         ContentControl contentControl = new ContentControl();

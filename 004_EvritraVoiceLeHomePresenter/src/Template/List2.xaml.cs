@@ -284,6 +284,8 @@ namespace Evritra.Voice.LeHomePresenter.Template
             e.Cancel = true;
 
             Instance = null;
+            NavigationService.EList2DataUpdated -= this.NavigationService_EList2DataUpdated;
+            LeHomeManager.ELVAClientWindowSizeUpdated -= LeHomeManager_ELVAClientWindowSizeUpdated;
             CloseWindow(ViewLib.CloseReason.ByCode);
         }
 
@@ -411,6 +413,10 @@ namespace Evritra.Voice.LeHomePresenter.Template
                     {
                         ReplaceAllButton.Opacity = 0;
                     }
+                    else
+                    {
+                        ReplaceAllButton.Opacity = 1;
+                    }
 
                     // The window's DataContext is a separate model that holds only the title, tip
                     // and tip command. The tip always reports index 0.
@@ -464,7 +470,7 @@ namespace Evritra.Voice.LeHomePresenter.Template
 
         private void ReplaceAll()
         {
-            if (!btnRefreshToken.Equals(string.Empty))
+            if (!string.IsNullOrEmpty(btnRefreshToken))
             {
                 Logger.Instance.Info(ClassName, "ReplaceAll", "ReplaceAll_Click() invoked. TemplateToken = {0}, btnRefreshToken = {1}", TemplateToken, btnRefreshToken);
 

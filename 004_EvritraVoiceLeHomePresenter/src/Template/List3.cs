@@ -313,13 +313,14 @@ namespace Evritra.Voice.LeHomePresenter.Template
             // makes the next GetInstance call with data build a fresh window.
             e.Cancel = true;
             Instance = null;
+            LeHomeManager.ELVAClientWindowSizeUpdated -= LeHomeManager_ELVAClientWindowSizeUpdated;
             CloseWindow(ViewLib.CloseReason.ByCode);
         }
 
         private void scrollViewer_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
             ScrollViewer scrollViewer = (ScrollViewer)sender;
-            scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset - e.Delta);
+            scrollViewer.ScrollToVerticalOffset(scrollViewer.VerticalOffset - e.Delta);
             // Marking the wheel event handled stops the ScrollViewer's own wheel handling.
             e.Handled = true;
         }
@@ -327,7 +328,7 @@ namespace Evritra.Voice.LeHomePresenter.Template
         private void CloseWindow(ViewLib.CloseReason reason)
         {
             this.Visibility = Visibility.Hidden;
-            ELeavePage?.Invoke(cDataLocal.vcnObject, cDataLocal.beanData, typeof(List2));
+            ELeavePage?.Invoke(cDataLocal.vcnObject, cDataLocal.beanData, this.GetType());
             // Only a user click on the close button shuts down the client. A close started by code
             // just hides the window and raises the leave event.
             if (reason.Equals(ViewLib.CloseReason.ByClick))

@@ -241,6 +241,7 @@ namespace Evritra.Voice.LeHomePresenter.Template
         {
             e.Cancel = true;
             Instance = null;
+            LeHomeManager.ELVAClientWindowSizeUpdated -= LeHomeManager_ELVAClientWindowSizeUpdated;
             CloseWindow(ViewLib.CloseReason.ByCode);
         }
 

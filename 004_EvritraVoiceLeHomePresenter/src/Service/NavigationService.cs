@@ -315,15 +315,16 @@ namespace Evritra.Voice.LeHomePresenter.Service
 
         /// <summary>
         /// Clears the reference when the user closes the window, so
-        /// TryToBringCurrentWindowToForground does not act on a closed window.
+        /// TryToBringCurrentWindowToForground does not act on a closed window. A window that closes
+        /// after another one has become current, as the web window does, leaves the reference.
         /// </summary>
         private void OnCurrentWindow_Closed(object sender, EventArgs e)
         {
-            if (_currentWindow != null)
+            ((Window)sender).Closed -= OnCurrentWindow_Closed;
+            if (_currentWindow == sender)
             {
-                _currentWindow.Closed -= OnCurrentWindow_Closed;
+                _currentWindow = null;
             }
-            _currentWindow = null;
         }
 
         /// <summary>

@@ -239,14 +239,16 @@ namespace Evritra.Voice.LeHomePresenter.Template
         }
 
         /// <summary>
-        /// Cancelling only hides the window; clearing Instance lets the next GetInstance with data
-        /// build a new one.
+        /// Cancelling hides the window first, and a deferred Close then closes it; clearing Instance
+        /// lets the next GetInstance with data build a new one.
         /// </summary>
         void Web_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             e.Cancel = true;
             Instance = null;
             CloseWindow(ViewLib.CloseReason.ByCode);
+            this.Closing -= Web_Closing;
+            Dispatcher.BeginInvoke(new Action(Close));
         }
 
         /// <summary>

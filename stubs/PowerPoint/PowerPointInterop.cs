@@ -50,6 +50,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     public interface SlideShowWindow
     {
         int HWND { get; }
+        Presentation Presentation { get; }
         SlideShowView View { get; }
     }
 

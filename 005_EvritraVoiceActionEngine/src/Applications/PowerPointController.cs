@@ -291,7 +291,7 @@ namespace Evritra.Voice.ActionEngine.Applications
             return result;
         }
         /// <summary>
-        /// Runs the show for the held presentation, or for the active one when none is held.
+        /// Runs the show for the active presentation.
         /// fileName is only logged; the presentation that runs is not chosen by it.
         /// </summary>
         private bool OpenPresentation(string fileName, ref string errorMessage)
@@ -346,6 +346,8 @@ namespace Evritra.Voice.ActionEngine.Applications
                     }
                     else
                     {
+                        ReleaseObject(_presentation);
+                        _presentation = _pptApplication.ActivePresentation;
                         slides = _presentation.Slides;
                         SlidesCount = slides.Count;
                         int[] SlideIndex = new int[SlidesCount];
@@ -469,6 +471,10 @@ namespace Evritra.Voice.ActionEngine.Applications
             }
             finally
             {
+                ReleaseObject(_currentSlide);
+                _currentSlide = null;
+                ReleaseObject(_presentation);
+                _presentation = null;
                 ReleaseObject(_pptApplication);
                 _pptApplication = null;
                 // The collect and finalizer wait run before the process check, so wrappers that
@@ -487,7 +493,14 @@ namespace Evritra.Voice.ActionEngine.Applications
                     }
                     foreach (Process process in first)
                     {
-                        process.Kill();
+                        try
+                        {
+                            process.Kill();
+                        }
+                        catch (Exception ex)
+                        {
+                            Logger.Instance.Error(ClassName, "QuitPowerPointApplication", "Kill failed for {0}", new object[] { ex.Message });
+                        }
                     }
                 }
             }
@@ -896,8 +909,12 @@ namespace Evritra.Voice.ActionEngine.Applications
             SlideShowView sView = _slideShowWindow.View;
             int slideNumber = sView.CurrentShowPosition;
             
-            // Uses _presentation, which is assumed to be the shown presentation. If it is null,
-            // this line throws outside the try block.
+            // Uses _presentation, which is assumed to be the shown presentation; when none is held,
+            // the show window's presentation is taken.
+            if (_presentation == null)
+            {
+                _presentation = _slideShowWindow.Presentation;
+            }
             Microsoft.Office.Interop.PowerPoint.Slides pptSlides = _presentation.Slides;
             Microsoft.Office.Interop.PowerPoint.Slide slide = pptSlides[slideNumber];
             Microsoft.Office.Interop.PowerPoint.Shapes shapes= null;
@@ -966,6 +983,10 @@ namespace Evritra.Voice.ActionEngine.Applications
             }
             SlideShowView sView = _slideShowWindow.View;
             int slideNumber = sView.CurrentShowPosition;
+            if (_presentation == null)
+            {
+                _presentation = _slideShowWindow.Presentation;
+            }
             Microsoft.Office.Interop.PowerPoint.Slides pptSlides = _presentation.Slides;
             Microsoft.Office.Interop.PowerPoint.Slide slide = pptSlides[slideNumber];
             try

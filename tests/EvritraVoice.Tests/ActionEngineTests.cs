@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Evritra.Voice.ActionEngine;
 using Evritra.Voice.ActionEngine.Applications;
 using Evritra.Voice.ActionEngine.DesktopSettings;
 using Evritra.Voice.ActionEngine.FileSystem;
 using Evritra.Voice.Common;
+using Evritra.Voice.DataModels;
 using Xunit;
 using BeamformingMode = Evritra.Voice.ActionEngine.DesktopSettings.BeamformingController.BeamformingMode;
 
@@ -75,6 +77,19 @@ namespace EvritraVoice.Tests
             // Uninstall matching compares names in pinyin; text that is not Chinese stays as it is.
             Assert.Equal("weixindiannaoban", UninstallAppManager.Instance.ConvertChineseToPinyin("微信电脑版"));
             Assert.Equal("QQyinle 2024", UninstallAppManager.Instance.ConvertChineseToPinyin("QQ音乐 2024"));
+        }
+
+        [Fact]
+        public void UninstallMatchSkipsAnAppWhoseNameHasNoPinyin()
+        {
+            var unnamed = new UninstallAppItem { DisplayName = "?", DisplayNamePinyin = "" };
+            var wechat = new UninstallAppItem { DisplayName = "微信", DisplayNamePinyin = "weixin" };
+            var list = new List<UninstallAppItem> { unnamed, wechat };
+            object Find(string method) => typeof(UninstallAppManager).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(UninstallAppManager.Instance, new object[] { "weixindiannaoban", list });
+
+            Assert.Same(wechat, Find("FindAppItem"));
+            Assert.Equal(new[] { wechat }, (List<UninstallAppItem>)Find("FindAllAppItem"));
         }
 
         [Fact]

@@ -453,7 +453,7 @@ namespace Evritra.Voice.ActionEngine.Applications
         
         /// <summary>
         /// Returns an empty string on failure. An empty DisplayNamePinyin is contained in every
-        /// string, so such an item matches any input in the containment steps.
+        /// string, so the containment steps skip such an item.
         /// </summary>
         public string ConvertChineseToPinyin(string text)
         {
@@ -491,7 +491,7 @@ namespace Evritra.Voice.ActionEngine.Applications
             }
 
             // 第二步：包含关系，如wechat匹配WeChat
-            appItem = list.FirstOrDefault(item => shortname.Contains(item.DisplayNamePinyin));
+            appItem = list.FirstOrDefault(item => !string.IsNullOrEmpty(item.DisplayNamePinyin) && shortname.Contains(item.DisplayNamePinyin));
             if (appItem != null)
             {
                 return appItem;
@@ -518,7 +518,7 @@ namespace Evritra.Voice.ActionEngine.Applications
             }
 
             return list.FindAll(item => shortname.Equals(item.DisplayNamePinyin, StringComparison.OrdinalIgnoreCase)
-                                     || shortname.Contains(item.DisplayNamePinyin)
+                                     || (!string.IsNullOrEmpty(item.DisplayNamePinyin) && shortname.Contains(item.DisplayNamePinyin))
                                      || item.DisplayNamePinyin.Contains(shortname));
         }
     }

@@ -200,6 +200,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
                     // source itself. A source that doesn't expose it fails here with a nonzero
                     // result, and the callers then report no camera.
                     result = Marshal.QueryInterface(sourcePointer, ref GUID_IAMCameraControl, out var cameraPointer);
+                    Marshal.Release(sourcePointer);
                     if (result != 0)
                     {
                         Logger.Instance.Error(className, "GetCameraControl", $"Unable to get camera control interface: {result}");
@@ -211,6 +212,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
                         return null;
                     }
                     var cameraObj = Marshal.GetObjectForIUnknown(cameraPointer);
+                    Marshal.Release(cameraPointer);
                     if (cameraObj == null)
                     {
                         Logger.Instance.Error(className, "GetCameraControl", $"Unable to get camera control object");

@@ -367,7 +367,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
                     double minValue = rangeValuePatternSlider.CurrentMinimum;
                     // When half the slider's range leaves 50 modulo 100, the middle value is
                     // shifted by the formula on the right. Otherwise it is half the range.
-                    double mediumValue = (((maxValue - minValue) / 2) % 100) != 50 ? ((maxValue - minValue) / 2) : (maxValue - (minValue / 2) + 50);
+                    double mediumValue = (((maxValue - minValue) / 2) % 100) != 50 ? ((maxValue - minValue) / 2) : ((maxValue - minValue) / 2) + 50;
                     switch (requestMode)
                     {
                         // On this slider the battery saver request is applied as better battery,

@@ -581,10 +581,9 @@ namespace Evritra.Voice.ActionEngine
             for (int i = 0; i < elementArrayTools.Length; ++i)
             {
                 var element = elementArrayTools.GetElement(i);
-                // An element with a null name makes elementName null, and the Length call in the
-                // log then throws. The outer catch in SetEditTool turns that into
-                // UnableToSelectRequestedTool.
-                var elementName = element?.CurrentName ?? default;
+                // An element with a null name is treated as having an empty name, so the search
+                // continues with the next element.
+                var elementName = element?.CurrentName ?? string.Empty;
                 Logger.Instance.Debug(ClassName, nameof(SelectRequestedTool),
                     $"element.CurrentName='{elementName}', Length={elementName.Length}");
 
@@ -598,12 +597,12 @@ namespace Evritra.Voice.ActionEngine
 
                     // The lasso and eraser can appear under alternate names that the tool regex
                     // does not cover. Falling through from these branches treats them as a match.
-                    if (requestedTool.Type is EditTool_Common.ToolType.Lasso && Extensions.ContainsIgnoreCase(element.CurrentName, localizedLassoAlternateName))
+                    if (requestedTool.Type is EditTool_Common.ToolType.Lasso && Extensions.ContainsIgnoreCase(elementName, localizedLassoAlternateName))
                     {
                         Logger.Instance.Debug(ClassName, nameof(SelectRequestedTool), "\tFound lasso button with the alternate name");
                     }
 
-                    else if (requestedTool.Type is EditTool_Common.ToolType.Eraser && Extensions.ContainsIgnoreCase(element.CurrentName, localizedEraserAlternateName))
+                    else if (requestedTool.Type is EditTool_Common.ToolType.Eraser && Extensions.ContainsIgnoreCase(elementName, localizedEraserAlternateName))
                     {
                         Logger.Instance.Debug(ClassName, nameof(SelectRequestedTool), "\tFound eraser with the alternate name");
                     }

@@ -74,9 +74,10 @@ namespace Evritra.Voice.ActionEngine.FileSystem
             string fileType = "";
             try
             {
-                // This creates or overwrites "temp" plus the extension in the Documents folder.
-                // Any file of that name already there is truncated and then deleted below.
-                using (FileStream fs = System.IO.File.Create(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\temp" + @extension))
+                // This creates a new "temp" file with the extension in the Documents folder, using
+                // a numbered name such as "temp (2)" when that name is already taken.
+                string tempPath = GetNewFilePath(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "temp", @extension.TrimStart('.'));
+                using (FileStream fs = new FileStream(tempPath, FileMode.CreateNew))
                 {
                     fs.Close();
                 }
@@ -84,8 +85,8 @@ namespace Evritra.Voice.ActionEngine.FileSystem
                 // with the given extension in the Documents folder and asking Shell32 for its
                 // Type. That name is localized, for example "Microsoft PowerPoint Presentation" on
                 // an English system, and it is what recent-item link targets report.
-                fileType = GetShell32Folder(Environment.GetFolderPath(Environment.SpecialFolder.Personal)).ParseName("temp" + @extension).Type;
-                System.IO.File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\temp" + @extension);
+                fileType = GetShell32Folder(Environment.GetFolderPath(Environment.SpecialFolder.Personal)).ParseName(Path.GetFileName(tempPath)).Type;
+                System.IO.File.Delete(tempPath);
             }
             catch (Exception ex)
             {

@@ -182,7 +182,7 @@ namespace Evritra.Voice.ActionEngine.FileSystem
                 // The verb "open" is used with no arguments, so the application starts with an
                 // empty new document.
                 IntPtr cur = NativeHelper.ShellExecute(IntPtr.Zero, "open", keyword, "", "", ShowCommands.SW_NORMAL);
-                if (cur == new IntPtr(42))
+                if (cur.ToInt64() > 32)
                 {
                     result = true;
                 }

@@ -131,19 +131,19 @@ namespace SeldeVia.Common
             currentStyle &= ~WS_MAXMIZEBOX;
             if (hideInTaskView)
             {
-                currentStyle |= WS_EX_TOOLWINDOW;
+                HideInTaskView(window);
             }
             SetWindowLong(hWind, GWL_STYLE, (currentStyle & ~WS_MAXMIZEBOX));
         }
 
         /// <summary>
-        /// Index -20 selects the extended style, which is replaced as a whole by the tool-window
-        /// bit.
+        /// Index -20 selects the extended style, and the tool-window bit is added to the extended
+        /// styles already set.
         /// </summary>
         public static void HideInTaskView(Window window)
         {
             var hWind = new WindowInteropHelper(window).Handle;
-            SetWindowLong(hWind, -20, WS_EX_TOOLWINDOW);
+            SetWindowLong(hWind, -20, (int)GetWindowLong(hWind, -20) | WS_EX_TOOLWINDOW);
         }
 
         /// <summary>

@@ -565,6 +565,10 @@ namespace SeldeVia.Common
                                 var singleReadByte =
                                     downloadResponseStream.Read(downLoadDataBytes, currentDownLoadSize,
                                         (int) (bytesToRead - currentDownLoadSize));
+                                if (singleReadByte == 0 && currentDownLoadSize < bytesToRead)
+                                {
+                                    throw new IOException("Connection closed before the full response was received.");
+                                }
                                 var singleReadBytes = new byte[singleReadByte];
                                 Array.Copy(downLoadDataBytes, currentDownLoadSize, singleReadBytes, 0,
                                     singleReadBytes.Length);

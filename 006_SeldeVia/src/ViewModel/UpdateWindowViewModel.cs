@@ -12,6 +12,7 @@ namespace SeldeVia.ViewModel
     internal class UpdateWindowViewModel : ViewModelBase
     {
         private static readonly string ClassName = nameof(UpdateWindowViewModel);
+        private static UpdateWindowViewModel _subscribedInstance;
         #region public properties
         public UpdateInfoData UpdateInfo { get; set; }
 
@@ -48,8 +49,13 @@ namespace SeldeVia.ViewModel
         {
             UpdateNowCommand = new DelegateCommand(OnUpdateNowCommandExecute, p => { return true; });
             CancelCommand = new DelegateCommand(OnCancelCommandExecute, p => { return true; });
-            // UpdateCore is a singleton, so each constructed view model stays subscribed. The
-            // removal only keeps this same instance from being added twice.
+            // UpdateCore is a singleton, so only the latest constructed view model stays
+            // subscribed; the previous one is removed before this one is added.
+            if (_subscribedInstance != null)
+            {
+                UpdateCore.Instance.UpdateEvent -= _subscribedInstance.OnUpdateEvent;
+            }
+            _subscribedInstance = this;
             UpdateCore.Instance.UpdateEvent -= OnUpdateEvent;
             UpdateCore.Instance.UpdateEvent += OnUpdateEvent;
             UIData = new UpdateWindowInfoData

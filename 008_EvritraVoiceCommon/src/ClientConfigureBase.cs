@@ -126,11 +126,18 @@ namespace Evritra.Voice.Common
 
         public override string ReadNotification(string section, string key, string defaultVal = null)
         {
-            byte[] buff = new byte[255];
-            // With a null section the buffer holds every section name, each ending in '\0', capped
-            // at 255 bytes. The count excludes the final terminator: sections "A" and "BC" give
-            // "A\0BC\0", count 5.
-            uint realBytesRead = GetPrivateProfileStringA(section, key, defaultVal, buff, 255, notificationFilePath);
+            int size = 255;
+            byte[] buff = new byte[size];
+            // With a null section the buffer holds every section name, each ending in '\0'; the
+            // buffer grows until the whole result fits. The count excludes the final terminator:
+            // sections "A" and "BC" give "A\0BC\0", count 5.
+            uint realBytesRead = GetPrivateProfileStringA(section, key, defaultVal, buff, size, notificationFilePath);
+            while (realBytesRead >= size - 2)
+            {
+                size *= 2;
+                buff = new byte[size];
+                realBytesRead = GetPrivateProfileStringA(section, key, defaultVal, buff, size, notificationFilePath);
+            }
             return Encoding.Default.GetString(buff, 0, (int)realBytesRead);
         }
 

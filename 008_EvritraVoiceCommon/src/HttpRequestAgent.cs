@@ -1351,12 +1351,12 @@ namespace Evritra.Voice.Common
                 try
                 {
                     // Entries 4 and 5 are inserted without quotes, so they must be valid JSON
-                    // numbers, such as "200" and "0.3". The other entries are placed verbatim
-                    // between quotes.
+                    // numbers, such as "200" and "0.3". The other entries are JSON-escaped and
+                    // placed between quotes.
                     string vstrRequestData = "{\"header\":{\"namespace\":\"TextAnalyzer\",\"name\":\"Summarize\"},\"payload\":{\"language\":\""
-                        + parameters[0] + "\",\"targetLanguage\":\"" + parameters[1] + "\",\"title\":\"" + parameters[2]
-                        + "\",\"content\":\"" + parameters[3] + "\",\"expectedLength\":" + parameters[4] + ",\"expectedPropOfSentence\":" + parameters[5] + ","
-                        + "\"summaryType\":\"" + parameters[6] + "\",\"engineConfig\":{\"engineId\":\"iflytek\"}}}";
+                        + EscapeJsonString(parameters[0]) + "\",\"targetLanguage\":\"" + EscapeJsonString(parameters[1]) + "\",\"title\":\"" + EscapeJsonString(parameters[2])
+                        + "\",\"content\":\"" + EscapeJsonString(parameters[3]) + "\",\"expectedLength\":" + parameters[4] + ",\"expectedPropOfSentence\":" + parameters[5] + ","
+                        + "\"summaryType\":\"" + EscapeJsonString(parameters[6]) + "\",\"engineConfig\":{\"engineId\":\"iflytek\"}}}";
 
                     // The full body, including the content being summarised, is written to the
                     // log.
@@ -1483,6 +1483,15 @@ namespace Evritra.Voice.Common
             });
             Logger.Instance.Info("CuiRequestAgent", "GetSpeakerStatus", "End");
             return respString;
+        }
+
+        /// <summary>
+        /// Escapes a value for use inside a JSON string literal, without the surrounding quotes.
+        /// </summary>
+        private static string EscapeJsonString(string value)
+        {
+            string quoted = Newtonsoft.Json.JsonConvert.ToString(value ?? "");
+            return quoted.Substring(1, quoted.Length - 2);
         }
 
         /// <summary>

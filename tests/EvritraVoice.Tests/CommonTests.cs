@@ -228,6 +228,23 @@ namespace EvritraVoice.Tests
             }
         }
 
+        [Fact]
+        public async Task SummaryRequestKeepsQuotesAndLineBreaksOfTheText()
+        {
+            using (var server = new LocalServer(r => (200, "{\"code\":0}")))
+            {
+                PointAt("_urlSummary", server.Url + "summary");
+                HttpRequestAgent.CuiToken = "T";
+                string content = "He said \"yes\",\nthen left C:\\temp.";
+
+                string reply = await HttpRequestAgent.GetTranslateSummaryAsync(new List<string> { "en", "zh", "Notes", content, "200", "0.3", "abstract" });
+
+                Assert.Equal("{\"code\":0}", reply);
+                var body = Newtonsoft.Json.Linq.JObject.Parse(server.Requests[0].Body);
+                Assert.Equal(content, (string)body["payload"]["content"]);
+            }
+        }
+
         #endregion
 
         [Fact]

@@ -95,8 +95,8 @@ namespace Evritra.Voice.Common
                 {
                     Logger.Instance.Info("WinAppLauncher", "LauncherOutlook_ShowEmail", "Outlook is not installed. Using regular mailto link.");
 
-                    // Values are appended without URL encoding, so an ampersand or question mark
-                    // inside a value changes how the link is read.
+                    // Subject and body are URL encoded, so an ampersand or question mark inside
+                    // them does not change how the link is read.
                     StringBuilder mailBuilder = new StringBuilder("mailto:" + to);
                     // The first parameter present gets "?" and each later one "&", e.g. cc and
                     // body give "mailto:a?cc=b&body=c".
@@ -112,14 +112,14 @@ namespace Evritra.Voice.Common
                     {
                         mailBuilder.Append(isFirst ? "?" : "&");
                         isFirst = false;
-                        mailBuilder.Append("subject=" + subject);
+                        mailBuilder.Append("subject=" + Uri.EscapeDataString(subject));
                     }
 
                     if (!string.IsNullOrWhiteSpace(body))
                     {
                         mailBuilder.Append(isFirst ? "?" : "&");
                         isFirst = false;
-                        mailBuilder.Append("body=" + body);
+                        mailBuilder.Append("body=" + Uri.EscapeDataString(body));
                     }
 
                     // The link opens in the shell's registered mailto handler; if there is none,

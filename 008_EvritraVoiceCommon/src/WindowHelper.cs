@@ -111,7 +111,7 @@ namespace Evritra.Voice.Common
             if (hideInTaskView)
             {
                 // Hide in task view
-                value = value | WS_EX_TOOLWINDOW;
+                HideInTaskView(window);
             }
 
             // The maximise bit is cleared again here, so the value written never contains it.
@@ -121,9 +121,9 @@ namespace Evritra.Voice.Common
         public static void HideInTaskView(Window window)
         {
             var hwnd = new WindowInteropHelper(window).Handle;
-            // Index -20 selects the extended style, and it is replaced outright with only the
-            // tool-window bit, which clears every other extended style.
-            SetWindowLong(hwnd, -20, WS_EX_TOOLWINDOW);
+            // Index -20 selects the extended style, and the tool-window bit is added to the
+            // extended styles already set.
+            SetWindowLong(hwnd, -20, (int)GetWindowLong(hwnd, -20) | WS_EX_TOOLWINDOW);
         }
     }
 }

@@ -420,8 +420,7 @@ namespace Evritra.Voice.VoiceSpeechService.LCUIService
         }
 
         /// <summary>
-        /// Declared async void, so the caller cannot await it and any exception from the send is
-        /// not returned to the caller.
+        /// Declared async void, so the caller cannot await it; a send that throws is logged here.
         /// </summary>
         internal async void SetAudioDeviceInUse(VoiceSourceType inputType, string audioDeviceName)
         {
@@ -442,7 +441,14 @@ namespace Evritra.Voice.VoiceSpeechService.LCUIService
                 Command = "SetAudioDeviceInUse",
             };
             ((MessageBase)cMessage).Content = contentData;
-            await Task.Run(() => { SpeechServiceManager.Instance.SendMessageToService(cMessage); });
+            try
+            {
+                await Task.Run(() => { SpeechServiceManager.Instance.SendMessageToService(cMessage); });
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.Error(ClassName, "SetAudioDeviceInUse", "Exception={0}", ex.Message);
+            }
         }
 
         /// <summary>

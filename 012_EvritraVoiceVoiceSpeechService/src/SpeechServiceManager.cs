@@ -238,28 +238,31 @@ namespace Evritra.Voice.VoiceSpeechService
         }
 
         /// <summary>
-        /// Because this is async void, callers cannot await it. The handlers are detached and the
-        /// service cleared only after the backend's UnInitial finishes. IsInitialized becomes false
-        /// only then when a backend exists, or at once when none does.
+        /// Because this is async void, callers cannot await it. The service is cleared and
+        /// IsInitialized becomes false at once; the handlers are detached after the backend's
+        /// UnInitial finishes, unless Initial has attached the same backend again meanwhile.
         /// </summary>
         public async void UnInitial()
         {
-            if (_currentSpeechService != null)
+            var service = _currentSpeechService;
+            IsInitialized = false;
+            if (service != null)
             {
-                await _currentSpeechService.UnInitial();
-
-                _currentSpeechService.TranslationEvent -= OnTranslationEvent;
-                _currentSpeechService.SubtitleEvent -= OnSubtitleEvent;
-                _currentSpeechService.VoiceinputEvent -= OnVoiceinputEvent;
-                _currentSpeechService.EasyTranslationEvent -= OnEasyTranslationEvent;
-                
                 // Setting None raises CurrentSpeechServiceChangedEvent, so listeners learn that no
                 // backend is active.
                 CurrentServiceType = SpeechServiceType.None;
                 _currentSpeechService = null;
-            }
 
-            IsInitialized = false;
+                await service.UnInitial();
+
+                if (_currentSpeechService != service)
+                {
+                    service.TranslationEvent -= OnTranslationEvent;
+                    service.SubtitleEvent -= OnSubtitleEvent;
+                    service.VoiceinputEvent -= OnVoiceinputEvent;
+                    service.EasyTranslationEvent -= OnEasyTranslationEvent;
+                }
+            }
         }
 
         public async Task<bool> SwitchSpeechService(SpeechServiceType serviceType)

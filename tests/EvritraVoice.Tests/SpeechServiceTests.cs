@@ -80,7 +80,8 @@ namespace EvritraVoice.Tests
             await StartRunningTranslation();
 
             Manager.UnInitial();
-            Assert.True(SpinWait.SpinUntil(() => !Manager.IsInitialized, 5000));
+            Assert.False(Manager.IsInitialized);
+            Assert.True(SpinWait.SpinUntil(() => _sent.Count == 2, 5000));
             Assert.Equal(new[] { "Translation/Translation_Start", "Translation/Translation_Stop" }, Commands);
             Assert.Equal(SpeechServiceType.None, Manager.CurrentServiceType);
             Assert.Equal(SpeechServiceStatus.Error, Manager.TranslationStatus);
@@ -88,6 +89,17 @@ namespace EvritraVoice.Tests
             Assert.Equal(2, _sent.Count);
 
             Assert.True(Manager.Initial());
+        }
+
+        [Fact]
+        public async Task InitialRightAfterUnInitialKeepsTheBackEnd()
+        {
+            await StartRunningTranslation();
+
+            Manager.UnInitial();
+            Assert.True(Manager.Initial());
+            Assert.True(SpinWait.SpinUntil(() => _sent.Count == 2, 5000));
+            Assert.Equal(SpeechServiceStatus.IsStopping, Manager.TranslationStatus);
         }
 
         [Fact]

@@ -7,9 +7,9 @@ namespace Evritra.Voice.VoiceViewModel.Common
     {
         public static readonly DateTimeConverter Default = new DateTimeConverter();
         /// <summary>
-        /// The epoch is taken as local time, so timestamps are read as a local DateTime.
+        /// The epoch is taken as UTC, and timestamps are converted to a local DateTime.
         /// </summary>
-        private static readonly DateTime _BeginTime = new DateTime(1970, 1, 1).ToLocalTime();
+        private static readonly DateTime _BeginTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
@@ -17,7 +17,7 @@ namespace Evritra.Voice.VoiceViewModel.Common
             // as an ISO date string.
             if (reader.ValueType == typeof(long))
             {
-                return _BeginTime.AddMilliseconds((long)reader.Value);
+                return _BeginTime.AddMilliseconds((long)reader.Value).ToLocalTime();
             }
             return base.ReadJson(reader, objectType, existingValue, serializer);
         }

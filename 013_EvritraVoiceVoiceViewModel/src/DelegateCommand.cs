@@ -12,6 +12,7 @@ namespace Evritra.Voice.VoiceViewModel
         public Func<object, bool> _canExecute;
         Action<object> _exeCuteAction;
         bool _canExecuteCache;
+        bool _raisingCanExecuteChanged;
 
         public DelegateCommand(Action<object> exeCuteAction,
            Func<object, bool> canExecute)
@@ -28,8 +29,8 @@ namespace Evritra.Voice.VoiceViewModel
 
         /// <summary>
         /// Raises CanExecuteChanged from inside the query whenever the result differs from the last
-        /// one. A listener that queries again sees the cached value, so the event is not raised
-        /// twice.
+        /// one. A listener that queries again while the event is being raised does not raise it
+        /// again.
         /// </summary>
         public bool CanExecute(object parameter)
         {
@@ -39,9 +40,17 @@ namespace Evritra.Voice.VoiceViewModel
             if (_canExecuteCache != temp)
             {
                 _canExecuteCache = temp;
-                if (CanExecuteChanged != null)
+                if (CanExecuteChanged != null && !_raisingCanExecuteChanged)
                 {
-                    CanExecuteChanged(this, new EventArgs());
+                    _raisingCanExecuteChanged = true;
+                    try
+                    {
+                        CanExecuteChanged(this, new EventArgs());
+                    }
+                    finally
+                    {
+                        _raisingCanExecuteChanged = false;
+                    }
                 }
             }
 

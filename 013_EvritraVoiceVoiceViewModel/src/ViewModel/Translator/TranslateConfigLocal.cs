@@ -488,6 +488,7 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.Translator
                 // Saved names are matched case-sensitively; Mic and any unknown value fall back to
                 // BOTH.
                 case "Speaker":
+                case "SPEAKER":
                     TranslatorVoiceInputType = VoiceSourceType.SPEAKER;
                     break;
                 case "Mic":

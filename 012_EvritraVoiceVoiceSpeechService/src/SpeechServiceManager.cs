@@ -678,7 +678,7 @@ namespace Evritra.Voice.VoiceSpeechService
         }
         #endregion
 
-        public void ProcessOtherMessage(ServiceMessage message, int v)
+        public void ProcessOtherMessage(ServiceMessage message, int serialnum)
         {
       
         }

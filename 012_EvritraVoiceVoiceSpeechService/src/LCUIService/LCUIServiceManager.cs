@@ -286,7 +286,7 @@ namespace Evritra.Voice.VoiceSpeechService.LCUIService
                 Msg = "Translation",
                 Command = "Translation_Start",
             };
-            ((MessageBase)cMessage).Content = contentData;
+            cMessage.Content = contentData;
             // The send runs on a thread-pool thread so the caller is not blocked. This method
             // always returns true, so a failed send surfaces as an exception, not as false.
             await Task.Run(() => { SpeechServiceManager.Instance.SendMessageToService(cMessage); });
@@ -440,7 +440,7 @@ namespace Evritra.Voice.VoiceSpeechService.LCUIService
                 Msg = "Others",
                 Command = "SetAudioDeviceInUse",
             };
-            ((MessageBase)cMessage).Content = contentData;
+            cMessage.Content = contentData;
             try
             {
                 await Task.Run(() => { SpeechServiceManager.Instance.SendMessageToService(cMessage); });
@@ -655,7 +655,7 @@ namespace Evritra.Voice.VoiceSpeechService.LCUIService
                 Msg = "Subtitle",
                 Command = "Subtitle_Start",
             };
-            ((MessageBase)cMessage).Content = contentData;
+            cMessage.Content = contentData;
             // Always returns true once the send is queued. Confirmation arrives through
             // ProcessSubtitleMessage.
             await Task.Run(() => { SpeechServiceManager.Instance.SendMessageToService(cMessage); });
@@ -971,7 +971,7 @@ namespace Evritra.Voice.VoiceSpeechService.LCUIService
                 Msg = "VoiceInput",
                 Command = "VoiceInput_Start",
             };
-            ((MessageBase)cMessage).Content = contentData;
+            cMessage.Content = contentData;
             await Task.Run(() => { SpeechServiceManager.Instance.SendMessageToService(cMessage); });
             return true;
         }
@@ -1288,7 +1288,7 @@ namespace Evritra.Voice.VoiceSpeechService.LCUIService
                 Msg = "EasyTranslation",
                 Command = "Translation_Start",
             };
-            ((MessageBase)cMessage).Content = contentData;
+            cMessage.Content = contentData;
             await Task.Run(() => { SpeechServiceManager.Instance.SendMessageToService(cMessage); });
             return true;
         }

@@ -138,7 +138,7 @@ namespace Evritra.Voice.VoiceViewModel
                     // The body is built by concatenation, so a lang containing a quote or
                     // backslash gives invalid JSON. ChargebyCode builds its body with JObject for
                     // that reason.
-                    string s_JosnStringCheckUpg = "{\"language\": \"" + lang + "\"}";
+                    string requestBody = "{\"language\": \"" + lang + "\"}";
                     HttpWebRequest httpWebRequest1 = (HttpWebRequest)WebRequest.Create(_urlAccountInfo);
                     httpWebRequest1.Method = "POST";
                     httpWebRequest1.ContentType = "application/json;charset=UTF-8";
@@ -148,7 +148,7 @@ namespace Evritra.Voice.VoiceViewModel
                     {
                         using (StreamWriter streamWriter = new StreamWriter(requestStream, Encoding.GetEncoding("utf-8")))
                         {
-                            streamWriter.Write(s_JosnStringCheckUpg);
+                            streamWriter.Write(requestBody);
                             streamWriter.Flush();
                             streamWriter.Close();
                         }

@@ -60,8 +60,7 @@ namespace Evritra.Voice.VoiceViewModel
         {
             // Ratio of a 1920-wide reference layout to the primary screen width in WPF units; a
             // 1280-wide screen gives 1.5.
-            var execuScale = 1920f / (float)SystemParameters.FullPrimaryScreenWidth;
-            return execuScale;
+            return 1920f / (float)SystemParameters.FullPrimaryScreenWidth;
         }
 
         /// <summary>
@@ -75,8 +74,7 @@ namespace Evritra.Voice.VoiceViewModel
             {
                 var execuScale = GetResolutionScaleX();
                 Logger.Instance.Info("MonitorScaleManager", "GetValueToResolutionAndDPI", "scale is {0}", execuScale);
-                var value = originValue / execuScale;
-                return value;
+                return originValue / execuScale;
             }
             catch (Exception ex)
             {
@@ -92,15 +90,13 @@ namespace Evritra.Voice.VoiceViewModel
         public static double ResetValueFromResolutionAndDPI(double originValue)
         {
             var execuScale = GetResolutionScaleX();
-            var value = originValue * execuScale;
-            return value;
+            return originValue * execuScale;
         }
 
         public static double GetResolutionScaleY()
         {
             // Same idea for height against a 1080 reference; 720 gives 1.5.
-            var scale = 1080f / (float)SystemParameters.FullPrimaryScreenHeight;
-            return scale;
+            return 1080f / (float)SystemParameters.FullPrimaryScreenHeight;
         }
         /// <summary>
         ///  get adaptor width and height

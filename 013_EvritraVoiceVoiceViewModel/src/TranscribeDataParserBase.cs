@@ -173,9 +173,9 @@ namespace Evritra.Voice.VoiceViewModel
         /// Finishes an auto-restart that waited for authorization: the first change to available
         /// starts the session again.
         /// </summary>
-        private void VSIStatusChanged(bool type)
+        private void VSIStatusChanged(bool isAvailable)
         {
-            if (type)
+            if (isAvailable)
             {
                 ViewModelManager.Instance.VSIStatusChangedEvent -= VSIStatusChanged;
                 this.StartPrivate();

@@ -711,19 +711,19 @@ namespace Evritra.Voice.VoiceViewModel
             string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Evritra\\WELVORO\\");
             Version version = Assembly.GetEntryAssembly().GetName().Version;
 
-            string game = null;
+            string channel = null;
             // The registry key may be absent, in which case the default channel is used.
             var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Evritra\WELVORO");
             if (key != null)
             {
-                game = key.GetValue("ProductChannel") as string;
+                channel = key.GetValue("ProductChannel") as string;
             }
 
-            if (string.IsNullOrEmpty(game))
+            if (string.IsNullOrEmpty(channel))
             {
-                game = "welvoro";
+                channel = "welvoro";
             }
-            NativeWrapper.InitAppdata(folder, "WELVORO", $"{version.Major}.{version.Minor}.{version.Build}", game);
+            NativeWrapper.InitAppdata(folder, "WELVORO", $"{version.Major}.{version.Minor}.{version.Build}", channel);
 
             MainWindowEvent?.Invoke(this, new MainWindowEventArgs
             {

@@ -230,9 +230,9 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel
         private string ContentValue(string localConfigFileName, string Section, string key)
         {
             string localConfigFilePath1 = Path.Combine(LocalConfigFilePath, localConfigFileName);
-            StringBuilder tmpfilepath = new StringBuilder(1024);
-            GetPrivateProfileString(Section, key, "", tmpfilepath, 1024, localConfigFilePath1);
-            return tmpfilepath.ToString();
+            StringBuilder value = new StringBuilder(1024);
+            GetPrivateProfileString(Section, key, "", value, 1024, localConfigFilePath1);
+            return value.ToString();
         }
 
         /// <summary>

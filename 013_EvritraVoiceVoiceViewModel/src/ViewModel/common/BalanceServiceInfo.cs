@@ -54,18 +54,18 @@ namespace Evritra.Voice.VoiceViewModel.ViewModel.common
         {
             get
             {
-                int allBanalceStr = AllBalanceValue;
+                int roundedSeconds = AllBalanceValue;
                 // A partial minute rounds up, so 3601 seconds becomes 3660 and shows as 1 hour 1
                 // minute.
                 if (AllBalanceValue % 60 > 0)
                 {
-                    allBanalceStr = allBanalceStr + 60;
+                    roundedSeconds = roundedSeconds + 60;
                 }
                 string timeValue = "";
                 string mintueValue = "";
-                int hours = allBanalceStr / 60 / 60;
+                int hours = roundedSeconds / 60 / 60;
                 // Minutes left after whole hours, e.g. 5400 seconds gives 1 hour and 30 minutes.
-                int minutes = allBanalceStr / 60 - hours * 60;
+                int minutes = roundedSeconds / 60 - hours * 60;
                 timeValue = (hours > 0) ? string.Format("{0} " + StringResources.HourStr, hours) : "";
                 mintueValue = (minutes > 0) ? string.Format(" {0} " + StringResources.MinutesStr, minutes) : "";
                 _allBalanceStr = $"{timeValue + mintueValue} ";

@@ -86,8 +86,7 @@ namespace Evritra.Voice.AIMeetingManager.Controls
             if (e.AddedItems.Count > 0)
             {
                 // The selected record travels as the event source.
-                var btn = new RoutedEventArgs(RecordPlayEvent, HistoryListView.SelectedItem);
-                RaiseEvent(btn);
+                RaiseEvent(new RoutedEventArgs(RecordPlayEvent, HistoryListView.SelectedItem));
             }
         }
     }

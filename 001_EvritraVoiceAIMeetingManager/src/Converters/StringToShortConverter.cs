@@ -26,7 +26,7 @@ namespace Evritra.Voice.AIMeetingManager.Converters
                         {
                             // Exact, case-sensitive match. When several entries match, the last
                             // one wins.
-                            if (values[1].ToString().Equals(desc.Key.ToString()))
+                            if (values[1].ToString().Equals(desc.Key))
                             {
                                 values[0] = desc.Value;
                             }
@@ -39,7 +39,7 @@ namespace Evritra.Voice.AIMeetingManager.Converters
                     {
                         foreach (KeyValuePair<string, string> desc in ViewModelManager.Instance.TranslateViewModelInstance.ConfigInstance.ShortTargetConverLanguages)
                         {
-                            if (values[1].ToString().Equals(desc.Key.ToString()))
+                            if (values[1].ToString().Equals(desc.Key))
                             {
                                 values[0] = desc.Value;
                             }

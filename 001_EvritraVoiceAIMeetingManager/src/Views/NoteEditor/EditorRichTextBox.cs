@@ -67,8 +67,7 @@ namespace Evritra.Voice.AIMeetingManager.Views.NoteEditor
                     if (start != null && end != null)
                     {
                         string text = new TextRange(start, end)?.Text;
-                        string name = block.Name;
-                        _paragraphsTextList.Add(new ParagraphText(name, text));
+                        _paragraphsTextList.Add(new ParagraphText(block.Name, text));
                     }
                 }
             }

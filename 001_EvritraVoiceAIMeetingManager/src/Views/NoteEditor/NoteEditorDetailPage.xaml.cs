@@ -163,8 +163,7 @@ namespace Evritra.Voice.AIMeetingManager.Views.NoteEditor
         
         private void FileExportControl_ExportItemsClick(object sender, EventArgs e)
         {
-            List<TranslateItem> items = GetParagraphTextList();
-            _viewModel.CreateExporTempFile(items);
+            _viewModel.CreateExporTempFile(GetParagraphTextList());
         }
         #endregion
 
@@ -205,14 +204,7 @@ namespace Evritra.Voice.AIMeetingManager.Views.NoteEditor
             // stops at the first null or the first offset not below the position, so this assumes
             // `_timeLines` is in ascending order. With offsets 0s, 5s, 12s and position 7s, the
             // result is 5s. At position 0s nothing qualifies, so the first paragraph is shown.
-            this._preTimeLine = this._timeLines?.TakeWhile(p =>
-            {
-                TimeSpan? timeLine = p;
-                TimeSpan position = e;
-                if (!timeLine.HasValue)
-                    return false;
-                return timeLine.GetValueOrDefault() < position;
-            }).ToList().LastOrDefault();
+            this._preTimeLine = this._timeLines?.TakeWhile(p => p < e).ToList().LastOrDefault();
             if (!this._preTimeLine.HasValue)
             {
                 // Before the first offset is reached, playback highlights the first paragraph.
@@ -244,14 +236,7 @@ namespace Evritra.Voice.AIMeetingManager.Views.NoteEditor
             // Playback starts at the last offset strictly before the requested one, not at the
             // requested offset itself. With offsets 0s, 5s, 12s, a request for 12s starts at 5s. A
             // request for 0s, or one with a null offset, finds nothing and starts at zero.
-            TimeSpan?[] earlierTimeLines = this._timeLines?.TakeWhile(p =>
-            {
-                TimeSpan? timeLine = p;
-                TimeSpan? offset = start;
-                if (!(timeLine.HasValue & offset.HasValue))
-                    return false;
-                return timeLine.GetValueOrDefault() < offset.GetValueOrDefault();
-            }).ToArray();
+            TimeSpan?[] earlierTimeLines = this._timeLines?.TakeWhile(p => p < start).ToArray();
             if (earlierTimeLines != null && earlierTimeLines.Length != 0)
                 start = earlierTimeLines.LastOrDefault();
             else
@@ -290,20 +275,11 @@ namespace Evritra.Voice.AIMeetingManager.Views.NoteEditor
             NoteEditorParagraph playParagraph;
             // Returns early when `willTimeLine` equals the current one, or when both are null.
             // Without this, every progress tick would scroll and re-highlight the same paragraph.
-            if ((this._curTimeLine.HasValue == willTimeLine.HasValue) && (!this._curTimeLine.HasValue || this._curTimeLine.GetValueOrDefault() == willTimeLine.GetValueOrDefault()))
+            if (this._curTimeLine == willTimeLine)
                 return;
             // Matches on equal offsets, and a null offset matches a null target. With duplicate
             // offsets the first paragraph in document order wins.
-            playParagraph = this._allParagraphs.FirstOrDefault(p =>
-            {
-                TimeSpan? timeOffset = p.TimeOffset;
-                TimeSpan? target = willTimeLine;
-                if (timeOffset.HasValue != target.HasValue)
-                    return false;
-                if (!timeOffset.HasValue)
-                    return true;
-                return timeOffset.GetValueOrDefault() == target.GetValueOrDefault();
-            });
+            playParagraph = this._allParagraphs.FirstOrDefault(p => p.TimeOffset == willTimeLine);
             playParagraph?.BringIntoView();
             this._curTimeLine = willTimeLine;
             this.HighLightPlayText(playParagraph);
@@ -374,11 +350,10 @@ namespace Evritra.Voice.AIMeetingManager.Views.NoteEditor
                 return;
             if (this.EditorRTB.CaretPosition.Paragraph is NoteEditorParagraph paragraph)
             {
-                TranslateItem translate = new TranslateItem()
+                this._viewModel_PlayFromPositionEvent(null, new TranslateItem()
                 {
                     CurrentOffset = paragraph.TimeOffset
-                };
-                this._viewModel_PlayFromPositionEvent(null, translate);
+                });
             }
             e.Handled = true;
         }
@@ -447,8 +422,7 @@ namespace Evritra.Voice.AIMeetingManager.Views.NoteEditor
                 }
                 else
                 {
-                    LineBreak lineBreak = new LineBreak();
-                    paragraph.Inlines.Add(lineBreak);
+                    paragraph.Inlines.Add(new LineBreak());
                     Run newRun = new Run(translateItem.TargetText);
                     newRun.Name = "Target";
                     paragraph.Inlines.Add(newRun);
@@ -688,8 +662,7 @@ namespace Evritra.Voice.AIMeetingManager.Views.NoteEditor
         {
             if (paragraph == null || paragraph.Inlines == null)
                 return false;
-            TextPointer caretPosition = this.EditorRTB.CaretPosition;
-            int positionOffset = this.GetTextPointerOffset(caretPosition);
+            int positionOffset = this.GetTextPointerOffset(this.EditorRTB.CaretPosition);
             int sourceRunOffset = -1;
             int targetRunOffset = -1;
             bool sourceFirst = false;
@@ -721,8 +694,7 @@ namespace Evritra.Voice.AIMeetingManager.Views.NoteEditor
         {
             if (paragraph == null || paragraph.Inlines == null)
                 return false;
-            TextPointer caretPosition = this.EditorRTB.CaretPosition;
-            int positionOffset = this.GetTextPointerOffset(caretPosition);
+            int positionOffset = this.GetTextPointerOffset(this.EditorRTB.CaretPosition);
             foreach (Inline inline in paragraph.Inlines)
             {
                 if (inline is Run run && this.GetTextPointerOffset(run.ContentEnd) == positionOffset)

@@ -231,8 +231,7 @@ namespace ZalsaBex
                 if (msg == WM_UPDATEMODE)
                 {
                     System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.FromIntPtr(lParam);
-                    RUNMODE test = (RUNMODE)handle.Target;
-                    UpdateCore.Instance.SetUpdateMode(test);
+                    UpdateCore.Instance.SetUpdateMode((RUNMODE)handle.Target);
                 }
                 if (msg == WM_COPYDATA)
                 {
@@ -713,10 +712,10 @@ namespace ZalsaBex
         private bool FindEvritraVoiceWindows()
         {
             bool isExist = false;
-            var ptr_welvoro = FindWindow((string)null, "语音助手");
-            var ptr_trans = FindWindow((string)null, "翻译助手");
-            var ptr_dictation = FindWindow((string)null, "语音录入");
-            var ptr_vosub = FindWindow((string)null, "字幕助手");
+            var ptr_welvoro = FindWindow(null, "语音助手");
+            var ptr_trans = FindWindow(null, "翻译助手");
+            var ptr_dictation = FindWindow(null, "语音录入");
+            var ptr_vosub = FindWindow(null, "字幕助手");
             if(ptr_welvoro != IntPtr.Zero || ptr_trans != IntPtr.Zero || ptr_dictation != IntPtr.Zero || ptr_vosub != IntPtr.Zero)
             {
                 isExist = true;

@@ -41,8 +41,7 @@ namespace Evritra.Voice.LeHomePresenter.Lib
             {
                 try
                 {
-                    var obj = JsonSerializer.Create().Deserialize<T>(new Newtonsoft.Json.JsonTextReader(new StringReader(jsonStr)));
-                    return obj;
+                    return JsonSerializer.Create().Deserialize<T>(new Newtonsoft.Json.JsonTextReader(new StringReader(jsonStr)));
                 }
                 catch (Exception e)
                 {
@@ -229,8 +228,8 @@ namespace Evritra.Voice.LeHomePresenter.Lib
         /// </summary>
         public static int GetThresholdOfWindowSize()
         {
-            var normalSize= GetScreenSize();
-            return (int)((1.6 * LeHomeManager.Instance.QUATAVIKClientCurGeo.width / (BaseScreenWidth))*normalSize.width);
+            var screenSize= GetScreenSize();
+            return (int)((1.6 * LeHomeManager.Instance.QUATAVIKClientCurGeo.width / (BaseScreenWidth))*screenSize.width);
         }
 
         /// <summary>

@@ -11,17 +11,17 @@ namespace Evritra.Voice.LeHomePresenter.Service
     {
         public XUIVcnInfo execute(object beanData)
         {
-            XUIVcnInfo donor;
+            XUIVcnInfo vcnInfo;
             XUITmpList2 bean = (XUITmpList2)beanData;
 
-            donor = new XUIVcnInfo
+            vcnInfo = new XUIVcnInfo
             {
                 templateToken = bean.token ?? string.Empty,
                 buttons = new XUIVcnInfo.Button[1],
             };
             // With no btnRefresh there is still one button, with empty token and name, so buttons
             // always has length 1.
-            donor.buttons[0] = new XUIVcnInfo.Button
+            vcnInfo.buttons[0] = new XUIVcnInfo.Button
             {
                 elementToken = bean.content.btnRefresh != null ? bean.content.btnRefresh.token ?? string.Empty : string.Empty,
                 name = bean.content.btnRefresh != null ? bean.content.btnRefresh.title ?? string.Empty : string.Empty
@@ -30,11 +30,11 @@ namespace Evritra.Voice.LeHomePresenter.Service
             // content, contentList2 and elems must be non-null. The cast and the length reads
             // throw otherwise.
             int count = bean.content.contentList2.elems.Length;
-            donor.items = new XUIVcnInfo.Item[count];
+            vcnInfo.items = new XUIVcnInfo.Item[count];
             int i = 0;
             for (uint index = 0; index < bean.content.contentList2.elems.Length; index++)
             {
-                donor.items[i] = new XUIVcnInfo.Item
+                vcnInfo.items[i] = new XUIVcnInfo.Item
                 {
                     elementToken = bean.content.contentList2.elems[index].token ?? string.Empty,
                     name = bean.content.contentList2.elems[index].title ?? string.Empty,
@@ -43,7 +43,7 @@ namespace Evritra.Voice.LeHomePresenter.Service
                 i++;
             }
 
-            return donor;
+            return vcnInfo;
         }
     }
 
@@ -55,25 +55,25 @@ namespace Evritra.Voice.LeHomePresenter.Service
     {
         public XUIVcnInfo execute(object beanData)
         {
-            XUIVcnInfo donor;
+            XUIVcnInfo vcnInfo;
             XUITmpList3 bean = (XUITmpList3)beanData;
-            donor = new XUIVcnInfo
+            vcnInfo = new XUIVcnInfo
             {
                 templateToken = bean.token,
             };
 
             int count = bean.content.contentList3.tipList.Length;
-            donor.buttons = new XUIVcnInfo.Button[count];
+            vcnInfo.buttons = new XUIVcnInfo.Button[count];
             for (int i = 0; i < count; i++)
             {
-                donor.buttons[i] = new XUIVcnInfo.Button
+                vcnInfo.buttons[i] = new XUIVcnInfo.Button
                 {
                     elementToken = string.Empty,
                     name = bean.content.contentList3.tipList[i].query ?? string.Empty
                 };
             }
 
-            return donor;
+            return vcnInfo;
         }
     }
 
@@ -84,21 +84,21 @@ namespace Evritra.Voice.LeHomePresenter.Service
     {
         public XUIVcnInfo execute(object beanData)
         {
-            XUIVcnInfo donor;
+            XUIVcnInfo vcnInfo;
             XUITmpList5 bean = (XUITmpList5)beanData;
 
-            donor = new XUIVcnInfo
+            vcnInfo = new XUIVcnInfo
             {
                 templateToken = bean.token ?? string.Empty,
             };
 
             int count = 0;
             count += bean.content.contentList5.elems.Length;
-            donor.items = new XUIVcnInfo.Item[count];
+            vcnInfo.items = new XUIVcnInfo.Item[count];
             int i = 0;
             for (uint index = 0; index < bean.content.contentList5.elems.Length; index++)
             {
-                donor.items[i] = new XUIVcnInfo.Item
+                vcnInfo.items[i] = new XUIVcnInfo.Item
                 {
                     elementToken = bean.content.contentList5.elems[index].token ?? string.Empty,
                     name = bean.content.contentList5.elems[index].title1 ?? string.Empty,
@@ -107,7 +107,7 @@ namespace Evritra.Voice.LeHomePresenter.Service
                 i++;
             }
 
-            return donor;
+            return vcnInfo;
         }
     }
 
@@ -133,21 +133,21 @@ namespace Evritra.Voice.LeHomePresenter.Service
         {
             XUITmpAudioPlayer1 bean = (XUITmpAudioPlayer1)beanData;
 
-            XUIVcnInfo donor = new XUIVcnInfo
+            XUIVcnInfo vcnInfo = new XUIVcnInfo
             {
                 templateToken = bean.token ?? string.Empty,
                 buttons = new XUIVcnInfo.Button[1],
             };
 
-            donor.buttons[0] = new XUIVcnInfo.Button
+            vcnInfo.buttons[0] = new XUIVcnInfo.Button
             {
                 elementToken = bean.content.btnPlayList.token ?? string.Empty,
                 name = bean.content.btnPlayList.title ?? string.Empty
             };
 
-            donor.items = new XUIVcnInfo.Item[1];
+            vcnInfo.items = new XUIVcnInfo.Item[1];
             int i = 0;
-            donor.items[i] = new XUIVcnInfo.Item
+            vcnInfo.items[i] = new XUIVcnInfo.Item
             {
                 elementToken = bean.content.contentAudioPlayer1.audioId ?? string.Empty,
                 name = bean.content.contentAudioPlayer1.title ?? string.Empty,
@@ -155,7 +155,7 @@ namespace Evritra.Voice.LeHomePresenter.Service
             };
             i++;
 
-            return donor;
+            return vcnInfo;
         }
     }
 
@@ -168,14 +168,14 @@ namespace Evritra.Voice.LeHomePresenter.Service
         {
             XUITmpAudioPlayer2 bean = (XUITmpAudioPlayer2)beanData;
 
-            XUIVcnInfo donor = new XUIVcnInfo
+            XUIVcnInfo vcnInfo = new XUIVcnInfo
             {
                 templateToken = bean.token ?? string.Empty,
                 items = new XUIVcnInfo.Item[1],
             };
 
             int i = 0;
-            donor.items[i] = new XUIVcnInfo.Item
+            vcnInfo.items[i] = new XUIVcnInfo.Item
             {
                 elementToken = bean.content.contentAudioPlayer2.audioId ?? string.Empty,
                 name = bean.content.contentAudioPlayer2.title ?? string.Empty,
@@ -183,7 +183,7 @@ namespace Evritra.Voice.LeHomePresenter.Service
             };
             i++;
 
-            return donor;
+            return vcnInfo;
         }
     }
 
@@ -197,21 +197,21 @@ namespace Evritra.Voice.LeHomePresenter.Service
         {
             XUITmpDialog bean = (XUITmpDialog)beanData;
 
-            XUIVcnInfo donor = new XUIVcnInfo
+            XUIVcnInfo vcnInfo = new XUIVcnInfo
             {
                 templateToken = bean.token ?? string.Empty,
             };
 
             int i = 0;
             int count = 1;
-            donor.items = new XUIVcnInfo.Item[count];
-            donor.items[i] = new XUIVcnInfo.Item
+            vcnInfo.items = new XUIVcnInfo.Item[count];
+            vcnInfo.items[i] = new XUIVcnInfo.Item
             {
                 elementToken = bean.token ?? string.Empty,
                 name = bean.content.contentDialog.title ?? string.Empty,
                 number = i + 1
             };
-            return donor;
+            return vcnInfo;
         }
     }
 
@@ -223,22 +223,22 @@ namespace Evritra.Voice.LeHomePresenter.Service
         public XUIVcnInfo execute(object beanData)
         {
             XUITmpH5 bean = (XUITmpH5)beanData;
-            XUIVcnInfo donor = new XUIVcnInfo
+            XUIVcnInfo vcnInfo = new XUIVcnInfo
             {
                 templateToken = bean.token ?? string.Empty,
             };
 
             int i = 0;
             int count = 1;
-            donor.items = new XUIVcnInfo.Item[count];
-            donor.items[i] = new XUIVcnInfo.Item
+            vcnInfo.items = new XUIVcnInfo.Item[count];
+            vcnInfo.items[i] = new XUIVcnInfo.Item
             {
                 elementToken = bean.token ?? string.Empty,
                 name = bean.content.title ?? string.Empty,
                 number = i + 1
             };
 
-            return donor;
+            return vcnInfo;
         }
     }
 }

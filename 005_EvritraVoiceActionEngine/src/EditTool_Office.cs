@@ -540,10 +540,10 @@ namespace Evritra.Voice.ActionEngine
             var tools = results.tools;
             var colors = results.colors;
 
-            var tool_head =             colors.Where(s => !string.IsNullOrWhiteSpace(s)).FirstOrDefault();
+            var color =             colors.Where(s => !string.IsNullOrWhiteSpace(s)).FirstOrDefault();
             tool =       tools .Where(s => !string.IsNullOrWhiteSpace(s)).FirstOrDefault();
 
-            return (tool_head, tool);
+            return (color, tool);
         }
         
         /// <summary>
@@ -587,7 +587,7 @@ namespace Evritra.Voice.ActionEngine
                 Logger.Instance.Debug(ClassName, nameof(SelectRequestedTool),
                     $"element.CurrentName='{elementName}', Length={elementName.Length}");
 
-                var (tool_head, tool) = ParseElementName(elementName);
+                var (color, tool) = ParseElementName(elementName);
                 if (tool == null || !tool.Equals(requestedTool.LocalizedType, StringComparison.CurrentCultureIgnoreCase))
                 {
                     // This matches a pen name that has an empty first field, the form "Pen: ,
@@ -629,11 +629,11 @@ namespace Evritra.Voice.ActionEngine
                     // A different colour is never selected directly. It is remembered only if it
                     // equals one of the requested colour's alternates, and the search then
                     // continues.
-                    if (tool_head is not null && !tool_head.Equals(requestedTool.LocalizedColor, StringComparison.InvariantCultureIgnoreCase))
+                    if (color is not null && !color.Equals(requestedTool.LocalizedColor, StringComparison.InvariantCultureIgnoreCase))
                     {
                         foreach (var alt in requestedTool.LocalizedColorAlternates)
                         {
-                            if (string.IsNullOrEmpty(alt) || !alt.Equals(tool_head, StringComparison.InvariantCultureIgnoreCase))
+                            if (string.IsNullOrEmpty(alt) || !alt.Equals(color, StringComparison.InvariantCultureIgnoreCase))
                                 continue;
                             alternate_elements.Add(element);
                         }
@@ -643,7 +643,7 @@ namespace Evritra.Voice.ActionEngine
 
                     // A pen or highlighter with no recognisable colour cannot be an exact match,
                     // so it is skipped.
-                    if (string.IsNullOrEmpty(tool_head))
+                    if (string.IsNullOrEmpty(color))
                     {
                         continue;
                     }

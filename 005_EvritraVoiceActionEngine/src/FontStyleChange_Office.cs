@@ -118,13 +118,13 @@ namespace Evritra.Voice.ActionEngine
 
         IUIAutomationElement elementWindow = UIAHelper.Automation.ElementFromHandle(w.WindowHandle);
         IUIAutomationTreeWalker walker = UIAHelper.Automation.RawViewWalker;
-        IUIAutomationElement LowerRibbon = elementWindow.FindFirst(TreeScope.TreeScope_Children, conditionNameMsoDockTop);
+        IUIAutomationElement elementRibbon = elementWindow.FindFirst(TreeScope.TreeScope_Children, conditionNameMsoDockTop);
 
         IUIAutomationElement selected = null;
 
         // No docked bar as a direct child means the ribbon may be collapsed. Each top-level child
         // is searched in turn until the "Show the Ribbon" control turns up, and it is expanded.
-        if (LowerRibbon == null)
+        if (elementRibbon == null)
         {
           IUIAutomationElement elementShowTheRibbon = null;
           var childElement = walker.GetFirstChildElement(elementWindow);
@@ -150,7 +150,7 @@ namespace Evritra.Voice.ActionEngine
           // Preset so that an early return from the loop reports that the show-ribbon control was
           // found but cannot expand.
           result = FontStyleChangeResult.ShowRibbonTabNotAvailable;
-          IUIAutomationElement ribbonIcon = LowerRibbon;
+          IUIAutomationElement ribbonIcon = elementRibbon;
           // Walks first children only, one level at a time, down from the docked bar; siblings are
           // never examined. If no name matches, the loop ends at a leaf and processing continues.
           while (ribbonIcon != null)
@@ -260,20 +260,20 @@ namespace Evritra.Voice.ActionEngine
 
           // Matches on the display name, not the automation id, so it depends on the localized
           // labels being exact.
-          string autoIds = element?.CurrentName;
+          string elementName = element?.CurrentName;
           switch (settingType)
           {
             case FontType.Bold:
-              if (!string.Equals(autoIds, localizedBoldName, StringComparison.InvariantCultureIgnoreCase)) continue;
+              if (!string.Equals(elementName, localizedBoldName, StringComparison.InvariantCultureIgnoreCase)) continue;
               break;
             case FontType.Italic:
-              if (!string.Equals(autoIds, localizedItalicName, StringComparison.InvariantCultureIgnoreCase)) continue;
+              if (!string.Equals(elementName, localizedItalicName, StringComparison.InvariantCultureIgnoreCase)) continue;
               break;
             case FontType.Strikethrough:
-              if (!string.Equals(autoIds, localizedStrikethroughName, StringComparison.InvariantCultureIgnoreCase)) continue;
+              if (!string.Equals(elementName, localizedStrikethroughName, StringComparison.InvariantCultureIgnoreCase)) continue;
               break;
             case FontType.Underline:
-              if (!string.Equals(autoIds, localizedUnderlineName, StringComparison.InvariantCultureIgnoreCase)) continue;
+              if (!string.Equals(elementName, localizedUnderlineName, StringComparison.InvariantCultureIgnoreCase)) continue;
               break;
             // Unreachable for defined FontType values; an out-of-range cast value returns on the
             // first element without pressing anything.

@@ -36,10 +36,10 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
             // A 20-byte header is skipped, then fixed 1640-byte records are read. Trailing bytes
             // that do not fill a record are ignored. For example, 3300 bytes gives (3300 - 20) /
             // 1640 = 2 records.
-            int length = (int)(iconStreamValues.Length - 20) / 1640;
+            int length = (iconStreamValues.Length - 20) / 1640;
             for (int n = 0; n < length; n++)
             {
-                int begin = (int)n * 1640 + 20;
+                int begin = n * 1640 + 20;
                 items.Add(new NotifyItem(iconStreamValues.Skip(begin).Take(1640).ToArray()));
             }
         }

@@ -66,7 +66,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
                 }
 
                 Interop.UIAutomationClient.IUIAutomationExpandCollapsePattern expandCollapsePattern = (Interop.UIAutomationClient.IUIAutomationExpandCollapsePattern)
-                    powerModeButton.GetCurrentPattern((int)Interop.UIAutomationClient.UIA_PatternIds.UIA_ExpandCollapsePatternId);
+                    powerModeButton.GetCurrentPattern(Interop.UIAutomationClient.UIA_PatternIds.UIA_ExpandCollapsePatternId);
 
                 if (expandCollapsePattern == null)
                 {
@@ -124,7 +124,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
                     if (i == index)
                     {
                         var selectionPattern = (Interop.UIAutomationClient.IUIAutomationSelectionItemPattern)
-                            listItem.GetCurrentPattern((int)Interop.UIAutomationClient.UIA_PatternIds.UIA_SelectionItemPatternId);
+                            listItem.GetCurrentPattern(Interop.UIAutomationClient.UIA_PatternIds.UIA_SelectionItemPatternId);
 
                         if (selectionPattern != null)
                         {
@@ -219,7 +219,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
                 }
 
                 Interop.UIAutomationClient.IUIAutomationExpandCollapsePattern expandCollapsePattern = (Interop.UIAutomationClient.IUIAutomationExpandCollapsePattern)
-                    buttonSaverShowAll.GetCurrentPattern((int)Interop.UIAutomationClient.UIA_PatternIds.UIA_ExpandCollapsePatternId);
+                    buttonSaverShowAll.GetCurrentPattern(Interop.UIAutomationClient.UIA_PatternIds.UIA_ExpandCollapsePatternId);
                 if (expandCollapsePattern == null)
                 {
                     Logger.Instance.Error(ClassName, "SetPowerModeSaverMode", "Unable to find Batter savery show all button ExpandCollapse pattern!");
@@ -257,7 +257,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
 
                 Interop.UIAutomationClient.IUIAutomationInvokePattern invokePattern =
                     (Interop.UIAutomationClient.IUIAutomationInvokePattern)
-                    powerModeSaverButton.GetCurrentPattern((int)Interop.UIAutomationClient.UIA_PatternIds.UIA_InvokePatternId);
+                    powerModeSaverButton.GetCurrentPattern(Interop.UIAutomationClient.UIA_PatternIds.UIA_InvokePatternId);
 
                 if (invokePattern == null)
                 {

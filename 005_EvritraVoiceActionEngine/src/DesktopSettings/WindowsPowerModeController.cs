@@ -111,8 +111,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
                 var osPlatform = GetOSInfo.GetOSPlatform();
                 if (osPlatform == OSPlatform.Windows10)
                 {
-                    var ret = WindowsPowerMode.Instance.SetPowerManagementMode(requestMode);
-                    return ret;
+                    return WindowsPowerMode.Instance.SetPowerManagementMode(requestMode);
                 }
                 else if (osPlatform == OSPlatform.Windows11)
                 {

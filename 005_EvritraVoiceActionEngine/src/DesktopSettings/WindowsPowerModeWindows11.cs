@@ -26,11 +26,11 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
         /// </summary>
         private static readonly Interop.UIAutomationClient.IUIAutomationCondition conditionPowerModeButton =
                   UIAHelper.Automation.CreatePropertyCondition(
-                  (int)Interop.UIAutomationClient.UIA_PropertyIds.UIA_AutomationIdPropertyId, PowerModeAutomationId);
+                  Interop.UIAutomationClient.UIA_PropertyIds.UIA_AutomationIdPropertyId, PowerModeAutomationId);
 
         private static readonly Interop.UIAutomationClient.IUIAutomationCondition conditionBatterySaverButton =
                   UIAHelper.Automation.CreatePropertyCondition(
-                  (int)Interop.UIAutomationClient.UIA_PropertyIds.UIA_AutomationIdPropertyId, BatterySaverAutomationId);
+                  Interop.UIAutomationClient.UIA_PropertyIds.UIA_AutomationIdPropertyId, BatterySaverAutomationId);
 
         /// <summary>
         /// Matched by localized name, so it is rebuilt whenever CurrentCulture changes and stays
@@ -66,7 +66,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
 
             // Name matching ignores case, but the text must equal the resource string for the OS
             // language.
-            var coBatterySaverGroup = UIAHelper.Automation.CreatePropertyConditionEx((int)Interop.UIAutomationClient.UIA_PropertyIds.UIA_NamePropertyId,
+            var coBatterySaverGroup = UIAHelper.Automation.CreatePropertyConditionEx(Interop.UIAutomationClient.UIA_PropertyIds.UIA_NamePropertyId,
                 AutomationResource.GetString("BatterySaverGroup", CurrentCulture),
                 Interop.UIAutomationClient.PropertyConditionFlags.PropertyConditionFlags_IgnoreCase);
 

@@ -691,7 +691,7 @@ namespace SeldeVia.Common
                 // Children of every quatavik element are merged into one result, so a later quatavik element
                 // overrides the earlier values.
                 var quatavikNodeList = document.GetElementsByTagName("quatavik");
-                var data1 = new UpdateInfoData();
+                var updateInfo = new UpdateInfoData();
 
                 foreach (var node in quatavikNodeList)
                 {
@@ -700,15 +700,15 @@ namespace SeldeVia.Common
                     {
                         if (childNode.Name == "url")
                         {
-                            data1.DownloadURL = childNode.InnerText;
+                            updateInfo.DownloadURL = childNode.InnerText;
                         }
                         else if (childNode.Name == "version")
                         {
-                            data1.Version = childNode.InnerText;
+                            updateInfo.Version = childNode.InnerText;
                         }
                         else if (childNode.Name == "installArguments")
                         {
-                            data1.InstallArguments = childNode.InnerText;
+                            updateInfo.InstallArguments = childNode.InnerText;
                         }
                         else if (childNode.Name == "updateContent")
                         {
@@ -716,17 +716,17 @@ namespace SeldeVia.Common
                             // markup intact.
                             if (childNode.Attributes["lang"].Value == "zh-CN")
                             {
-                                data1.UpdateContents_zh = childNode.InnerXml;
+                                updateInfo.UpdateContents_zh = childNode.InnerXml;
                             }
                             else if (childNode.Attributes["lang"].Value == "en-US")
                             {
-                                data1.UpdateContents_en = childNode.InnerXml;
+                                updateInfo.UpdateContents_en = childNode.InnerXml;
                             }
                         }
                     }
                 }
 
-                return data1;
+                return updateInfo;
             }
             catch (Exception ex)
             {
@@ -794,15 +794,15 @@ namespace SeldeVia.Common
                 var certificate = new X509Certificate2(X509Certificate.CreateFromSignedFile(filePath));
                 // The signer must have a CN whose value begins with the expected name. The length
                 // test keeps CompareOrdinal from reading past the end of the subject.
-                var signatureInfo = certificate.Subject.IndexOf("CN=");
-                if (signatureInfo == -1)
+                var cnIndex = certificate.Subject.IndexOf("CN=");
+                if (cnIndex == -1)
                 {
                     return false;
                 }
 
                 const string signerName = "Evritra";
-                if (certificate.Subject.Length < signatureInfo + 3 + signerName.Length ||
-                    string.CompareOrdinal(certificate.Subject, signatureInfo + 3, signerName, 0,
+                if (certificate.Subject.Length < cnIndex + 3 + signerName.Length ||
+                    string.CompareOrdinal(certificate.Subject, cnIndex + 3, signerName, 0,
                         signerName.Length) != 0)
                 {
                     return false;

@@ -194,7 +194,7 @@ namespace Evritra.Voice.VoiceClientModule
         /// </summary>
         internal void ResponseOfOperation(ServiceType type, string action, int status, MessageCallback callback, string keyword, string response = "", string data ="")
         {
-            string msg = MessageAssembler.ResponseStatus(type, action, (int)status, keyword, response, data);
+            string msg = MessageAssembler.ResponseStatus(type, action, status, keyword, response, data);
             Logger.Instance.Info(ClassName, "ResponseOfOperation", "Begin and msg is : {0}", msg);
             if (ChannelClient.Instance.State == ChannelState.Started)
             {

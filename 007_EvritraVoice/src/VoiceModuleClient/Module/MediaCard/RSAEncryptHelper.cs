@@ -26,8 +26,7 @@ namespace Evritra.Voice.VoiceModuleClient.Module.MediaCard
                     provider.FromXmlString(XmlPublicKey);
                     // The true argument selects OAEP padding, which limits the UTF-8 input to the
                     // key size in bytes minus 42. Longer text throws and yields null.
-                    var encryptBase64 = Convert.ToBase64String(provider.Encrypt(byteData, true));
-                    return encryptBase64;
+                    return Convert.ToBase64String(provider.Encrypt(byteData, true));
                 }
             }
             catch (Exception ex)

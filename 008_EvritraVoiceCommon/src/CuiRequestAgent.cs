@@ -753,8 +753,7 @@ namespace Evritra.Voice.Common
             // header.
             var headerContent = new Dictionary<string, string> { { "tokenCUI", CuiToken } };
             var request = new HttpRequest(url, headerContent);
-            var response = await request.GetRequestAsync();
-            return response;
+            return await request.GetRequestAsync();
         }
 
         /// <summary>
@@ -766,8 +765,7 @@ namespace Evritra.Voice.Common
             var url = _urlFeedback + "?" + parameter;
             var headerContent = new Dictionary<string, string> { { "tokenCUI", CuiToken } };
             var request = new HttpRequest(url, headerContent);
-            var response = await request.UploadFilesRequestAsync(buffers, paths);
-            return response;
+            return await request.UploadFilesRequestAsync(buffers, paths);
         }
     }
 }

@@ -939,8 +939,7 @@ namespace Evritra.Voice.Common
                     httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                     var response = await httpClient.PostAsync(url, httpContent);
 
-                    var data = await response.Content.ReadAsStringAsync();
-                    respString = data;
+                    respString = await response.Content.ReadAsStringAsync();
                     Logger.Instance.Info("CuiRequestAgent", "ChargebyCode", " return " + respString);
                 }
                 catch (Exception e)

@@ -306,13 +306,13 @@ namespace Evritra.Voice.Common
                     StorageFolder localfolder = Windows.Storage.ApplicationData.Current.LocalFolder;
                     // The random folder name keeps each copy in its own folder, so it never
                     // collides with an earlier copy that may be locked.
-                    string guid = Path.GetRandomFileName();
+                    string folderName = Path.GetRandomFileName();
 
-                    string noTargetPath = Directory.CreateDirectory(localfolder.Path + "\\" + guid).FullName;
+                    string targetFolder = Directory.CreateDirectory(localfolder.Path + "\\" + folderName).FullName;
 
-                    File.Copy(filePath, noTargetPath + "\\" + fileName, true);
+                    File.Copy(filePath, targetFolder + "\\" + fileName, true);
 
-                    filePath = noTargetPath + "\\" + fileName;
+                    filePath = targetFolder + "\\" + fileName;
                     // The trust check runs on the copy that will actually be launched, not on the
                     // source file.
                     TrustStatus status = FileValidator.GetTrustStatus(filePath);

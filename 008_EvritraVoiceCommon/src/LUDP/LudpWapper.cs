@@ -352,9 +352,7 @@ namespace Evritra.Voice.Common.LUDP
 
         private int GetAppType()
         {
-            int appType = (int)BigDataHeaderType.Voice;
-
-            return appType;
+            return (int)BigDataHeaderType.Voice;
         }
 
         public bool IsEnable { get; set; }

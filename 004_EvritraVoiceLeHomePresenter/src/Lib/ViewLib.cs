@@ -61,13 +61,13 @@ namespace Evritra.Voice.LeHomePresenter.Lib
 
         /// <summary>
         /// Accepts "mm:ss" or "hh:mm:ss" and returns whole seconds as a string, e.g. "3:05" gives
-        /// "185" and "1:02:03" gives "3723". Except for two fields, TimeSpan.Parse runs first and
-        /// throws on text it cannot parse, before the split is reached.
+        /// "185" and "1:02:03" gives "3723". Except for two fields, TimeSpan.Parse reads the whole
+        /// text first and throws on text it cannot parse.
         /// </summary>
         public static string GetTotalSecond(string time)
         {
-            var totalSecond = time != null && time.Split(':').Length == 2 ? 0 : TimeSpan.Parse(time).TotalSeconds;
-            var t = time.Split(':');
+            var t = time?.Split(':');
+            var totalSecond = t?.Length == 2 ? 0 : TimeSpan.Parse(time).TotalSeconds;
             int min = 0;
             // Two fields are read here as minutes and seconds, because TimeSpan.Parse would read
             // "3:05" as hours and minutes.

@@ -127,17 +127,17 @@ namespace Evritra.Voice.Common
         public override string ReadNotification(string section, string key, string defaultVal = null)
         {
             int size = 255;
-            byte[] buff = new byte[size];
+            byte[] buff;
+            uint realBytesRead;
             // With a null section the buffer holds every section name, each ending in '\0'; the
             // buffer grows until the whole result fits. The count excludes the final terminator:
             // sections "A" and "BC" give "A\0BC\0", count 5.
-            uint realBytesRead = GetPrivateProfileStringA(section, key, defaultVal, buff, size, notificationFilePath);
-            while (realBytesRead >= size - 2)
+            do
             {
-                size *= 2;
                 buff = new byte[size];
                 realBytesRead = GetPrivateProfileStringA(section, key, defaultVal, buff, size, notificationFilePath);
-            }
+                size *= 2;
+            } while (realBytesRead >= buff.Length - 2);
             return Encoding.Default.GetString(buff, 0, (int)realBytesRead);
         }
 

@@ -458,10 +458,8 @@ namespace Evritra.Voice.Common
         {
             // The cast throws if a non-Exception object was thrown.
             Exception e = (Exception)args.ExceptionObject;
-            // The message goes in as the format and the crash text as its only argument. If the
-            // message holds no placeholder, the crash text never appears, and braces in the
-            // message make formatting fall back to the raw message.
-            _sInstance.Fatal("App", "UnhandledExceptionHandler", e.Message, "Applicaton crash!!!");
+            // The whole exception goes in as the argument: its type, message and call stack.
+            _sInstance.Fatal("App", "UnhandledExceptionHandler", "Applicaton crash!!! {0}", e);
         }
 
         /// <summary>

@@ -274,6 +274,18 @@ namespace EvritraVoice.Tests
 
             Logger.Instance.Info("CommonTests", "Write", "value {0}", 42);
             Logger.Instance.Debug("CommonTests", "Write", "below the level");
+            // A crash is written whole: its type, its message (braces and all) and its call stack.
+            Exception crash;
+            try
+            {
+                throw new InvalidOperationException("crashed {x}");
+            }
+            catch (Exception ex)
+            {
+                crash = ex;
+            }
+            typeof(Logger).GetMethod("UnhandledExceptionHandler", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Logger.Instance, new object[] { null, new UnhandledExceptionEventArgs(crash, true) });
 
             using (var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
@@ -281,6 +293,8 @@ namespace EvritraVoice.Tests
                 Assert.Contains("CommonTests::Write:", text);
                 Assert.Contains("value 42", text);
                 Assert.DoesNotContain("below the level", text);
+                Assert.Contains("Applicaton crash!!! System.InvalidOperationException: crashed {x}", text);
+                Assert.Contains(nameof(LoggerWritesToTheFileLoadConfig2NamesAtItsLevel), text);
             }
         }
 

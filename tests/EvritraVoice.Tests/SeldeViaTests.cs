@@ -95,10 +95,12 @@ namespace EvritraVoice.Tests
         }
 
         [Fact]
-        public void Download_SucceedingOnTheLastTry_IsDownloadedWithNoError()
+        public void Download_SucceedingOnTheLastTry_IsWrittenWhole_ButAPackageWithNoVerifiedSignatureIsRefused()
         {
             // Off Windows CreateFromSignedFile reads a certificate file, so the package is the
-            // signer's certificate itself, trusted for this test through the user's root store.
+            // signer's certificate itself, trusted for this test through the user's root store:
+            // a trusted signer whose signature over the package was never verified. WinVerifyTrust
+            // verifies that signature, and it is not here, so no package passes off Windows.
             using (var key = RSA.Create(2048))
             using (var signer = new CertificateRequest("CN=Evritra", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
                 .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1)))
@@ -118,8 +120,10 @@ namespace EvritraVoice.Tests
 
                         Assert.Equal(3, tries);
                         Assert.Equal(package, File.ReadAllBytes(path));
-                        Assert.Equal(UpdateStatus.Downloaded, events.Last().Status);
-                        Assert.DoesNotContain(events, e => e.Status == UpdateStatus.Error);
+                        Assert.Equal(package.Length, events.Last(e => e.Status == UpdateStatus.Downloading).DownLoadedSize);
+                        Assert.DoesNotContain(events, e => e.Status == UpdateStatus.Downloaded);
+                        Assert.Equal(UpdateStatus.Downloading, events.First().Status);
+                        Assert.Equal(UpdateStatus.Error, events.Last().Status);
                         Directory.Delete(Path.GetDirectoryName(path), true);
                     }
                 }

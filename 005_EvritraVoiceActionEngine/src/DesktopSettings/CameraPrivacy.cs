@@ -26,9 +26,9 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
             // The third argument is the flags value passed through to the camera control, and 0 is
             // sent here. Privacy is written as 1 to turn it on and 0 to turn it off.
             var hresult = result.Set(NativeHelper.KSPROPERTY_CAMERACONTROL_PRIVACY, enable ? 1 : 0 /*1 = private, 0 normal*/, 0);
-            // Released before the result is checked, so the COM object is freed on both the
+            // Released before the result is checked, so the camera is closed on both the
             // success and the failure path.
-            Marshal.ReleaseComObject(result);
+            NativeHelper.ReleaseCameraControl(result);
             if (hresult == 0)
             {
                 Logger.Instance.Info(className, "SetCameraPrivacy", "Successfully set camera privacy");
@@ -56,7 +56,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
             var value = -1;
             var flags = 0;
             var hresult = result.Get(NativeHelper.KSPROPERTY_CAMERACONTROL_PRIVACY, out value, out flags);
-            Marshal.ReleaseComObject(result);
+            NativeHelper.ReleaseCameraControl(result);
             if (hresult != 0)
             {
                 Logger.Instance.Error(className, "GetCameraPrivacyStatus", $"Error getting camera privacy: {hresult}");
@@ -80,7 +80,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
             var value = -1;
             var flags = 0;
             var hresult = result.Get(NativeHelper.KSPROPERTY_CAMERACONTROL_PRIVACY, out value, out flags);
-            Marshal.ReleaseComObject(result);
+            NativeHelper.ReleaseCameraControl(result);
 
             if (hresult != 0)
             {
@@ -126,6 +126,8 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
 
             public static IAMCameraControl GetCameraControl(string deviceId)
             {
+                IMFActivate[] devices = null;
+                IAMCameraControl camera = null;
                 try
                 {
                     var p = IntPtr.Zero;
@@ -157,7 +159,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
                     }
 
                     // The count out value isn't used. The array length is checked instead.
-                    result = MFEnumDeviceSources(attributes, out IMFActivate[] devices, out var count);
+                    result = MFEnumDeviceSources(attributes, out devices, out var count);
                     if (result != 0)
                     {
                         Logger.Instance.Error(className, "GetCameraControl", $"Unable to enumerate cameras: {result}");
@@ -218,7 +220,7 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
                         Logger.Instance.Error(className, "GetCameraControl", $"Unable to get camera control object");
                         return null;
                     }
-                    var camera = cameraObj as IAMCameraControl;
+                    camera = cameraObj as IAMCameraControl;
                     if (camera == null)
                     {
                         Logger.Instance.Error(className, "GetCameraControl", $"Unable to get camera control object");
@@ -230,6 +232,23 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
                 {
                     Logger.Instance.Error(className, "GetCameraControl", "Exception trying to get camera: " + e.Message);
                     return null;
+                }
+                finally
+                {
+                    // The activation objects are released on every path. The source that the first
+                    // one activated is shut down here unless its camera control is handed out;
+                    // ReleaseCameraControl shuts that one down.
+                    if (devices != null && devices.Length > 0)
+                    {
+                        if (camera == null)
+                        {
+                            devices[0].ShutdownObject();
+                        }
+                        foreach (var device in devices)
+                        {
+                            Marshal.ReleaseComObject(device);
+                        }
+                    }
                 }
             }
 
@@ -250,11 +269,22 @@ namespace Evritra.Voice.ActionEngine.DesktopSettings
 
             /// <summary>
             /// Finds the in-lid camera and opens its camera control. Returns null if either step
-            /// fails. The caller owns the returned COM object and must release it.
+            /// fails. The caller owns the returned COM object and must release it through
+            /// ReleaseCameraControl.
             /// </summary>
             public static IAMCameraControl GetIntegratedCameraControl()
             {
                 return GetCameraControl(GetIntegratedCameraDeviceId());
+            }
+
+            /// <summary>
+            /// Shuts down the media source behind the camera control, which closes the camera, and
+            /// releases the control.
+            /// </summary>
+            public static void ReleaseCameraControl(IAMCameraControl camera)
+            {
+                (camera as IMFMediaSource)?.Shutdown();
+                Marshal.ReleaseComObject(camera);
             }
 
             /// <summary>

@@ -6,6 +6,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
+using Evritra.CertificateValidation;
 using Evritra.Voice.Common;
 
 namespace SeldeVia.Common
@@ -789,11 +790,19 @@ namespace SeldeVia.Common
 
             try
             {
+                // The signature must match the file's contents (WinVerifyTrust), so an altered
+                // installer fails here.
+                if (FileValidator.GetTrustStatus(filePath) != TrustStatus.Trusted)
+                {
+                    return false;
+                }
+
                 // CreateFromSignedFile throws for an unsigned file. The catch below turns that
                 // into false.
                 var certificate = new X509Certificate2(X509Certificate.CreateFromSignedFile(filePath));
-                // The signer must have a CN whose value begins with the expected name. The length
-                // test keeps CompareOrdinal from reading past the end of the subject.
+                // The signer must have a CN whose value is the expected name, ending there or at
+                // the next comma. The length test keeps CompareOrdinal from reading past the end
+                // of the subject.
                 var cnIndex = certificate.Subject.IndexOf("CN=");
                 if (cnIndex == -1)
                 {
@@ -801,9 +810,11 @@ namespace SeldeVia.Common
                 }
 
                 const string signerName = "Evritra";
-                if (certificate.Subject.Length < cnIndex + 3 + signerName.Length ||
+                var nameEnd = cnIndex + 3 + signerName.Length;
+                if (certificate.Subject.Length < nameEnd ||
                     string.CompareOrdinal(certificate.Subject, cnIndex + 3, signerName, 0,
-                        signerName.Length) != 0)
+                        signerName.Length) != 0 ||
+                    (certificate.Subject.Length > nameEnd && certificate.Subject[nameEnd] != ','))
                 {
                     return false;
                 }
@@ -811,8 +822,8 @@ namespace SeldeVia.Common
                 using (var chain = new X509Chain())
                 {
                     // The chain must build to a trusted root. An expired certificate or unknown
-                    // revocation status does not fail the check on its own, so older signed
-                    // installers still pass.
+                    // revocation status does not fail this step on its own (WinVerifyTrust above
+                    // takes an expired one only when the signature is timestamped).
                     chain.ChainPolicy.VerificationFlags = X509VerificationFlags.IgnoreNotTimeValid |
                                                           X509VerificationFlags.IgnoreCertificateAuthorityRevocationUnknown |
                                                           X509VerificationFlags.IgnoreEndRevocationUnknown;
